@@ -1,0 +1,32 @@
+using CommonAI.Zone.Instance.Formula;
+
+namespace XSangoCommon.Plugin
+{
+	/// <summary>
+	/// Physical damage immunity effect: only logs and delegates to the base class on begin and end.
+	/// </summary>
+	public class XSGBuff_IMP : XSGBuffBase
+    {
+        public XSGBuff_IMP()
+        {
+        }
+
+        public override void OnBuffBegin(XSangoVirtualUnit unitVirtual, XSangoVirtualUnit sender)
+        {
+            if (XSGLogger.LogEnable)
+            {
+                XSGLogger.GetInstance().Log(unitVirtual.mInfo.Name + "buffbegin免疫物理伤害触发");
+            }
+            base.OnBuffBegin(unitVirtual, sender);
+        }
+
+        public override void OnBuffEnd(XSangoVirtualUnit unitVirtual)
+        {
+            if (XSGLogger.LogEnable)
+            {
+                XSGLogger.GetInstance().Log(unitVirtual.mInfo.Name + "buffend免疫物理伤害结束");
+            }
+            base.OnBuffEnd(unitVirtual);
+        }
+    }
+}
