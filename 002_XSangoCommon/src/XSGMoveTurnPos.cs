@@ -2,7 +2,6 @@ using CommonAI.Zone.Instance;
 using CommonAI.RTS;
 using CommonAI.Zone.Helper;
 using CommonAI.RTS.MoveRecord;
-using XSangoCommon.Proto;
 
 
 namespace XSangoCommon

@@ -2,7 +2,7 @@ using CommonLang;
 
 using CommonAI.Zone.Instance;
 using CommonAI.Zone.Instance.Formula;
-using CommonAI.Zone.Instance.InstanceUnit;
+using static CommonAI.Zone.Instance.InstanceUnit;
 using XSangoCommon;
 
 namespace XSangoCommon.Plugin

@@ -2,7 +2,7 @@ using CommonLang;
 
 using CommonAI.Zone.Instance;
 using CommonAI.Zone.Instance.Formula;
-using CommonAI.Zone.Instance.InstanceUnit;
+using static CommonAI.Zone.Instance.InstanceUnit;
 using XSangoCommon;
 
 namespace XSangoCommon.Plugin
@@ -39,178 +39,178 @@ namespace XSangoCommon.Plugin
             switch (prop.BuffType)
 			{		
                 // Types that need special handling have their own case here.
-                case XSangoBuffProperties.BuffType.BT_VERTIGO://晕眩
+                case XSangoBuffProperties.XSangoBuffType.eVERTIGO://晕眩
                     newBuff = new XSGBuff_VERTIGO();
                     break;
-                case XSangoBuffProperties.BuffType.BT_LOCK:
+                case XSangoBuffProperties.XSangoBuffType.eLOCK:
                     newBuff = new XSGBuff_LOCK();
                     break;
-                case XSangoBuffProperties.BuffType.BT_FROZEN:
+                case XSangoBuffProperties.XSangoBuffType.eFROZEN:
                     newBuff = new XSGBuff_FROZEN();
                     break;
-                case XSangoBuffProperties.BuffType.BT_SLEEP:
+                case XSangoBuffProperties.XSangoBuffType.eSLEEP:
                     newBuff = new XSGBuff_SLEEP();
                     break;
-                case XSangoBuffProperties.BuffType.BT_NOSIGHT:
+                case XSangoBuffProperties.XSangoBuffType.eNOSIGHT:
                     newBuff = new XSGBuff_NOSIGHT();
                     break;
-                case XSangoBuffProperties.BuffType.BT_NOMAGIC:
+                case XSangoBuffProperties.XSangoBuffType.eNOMAGIC:
                     newBuff = new XSGBuff_NOMAGIC();
                     break;
-                case XSangoBuffProperties.BuffType.BT_NOCONTROL:
+                case XSangoBuffProperties.XSangoBuffType.eNOCONTROL:
                     newBuff = new XSGBuff_NOCONTROL();
                     break;
-                case XSangoBuffProperties.BuffType.BT_BLEED:
+                case XSangoBuffProperties.XSangoBuffType.eBLEED:
                     newBuff = new XSGBuff_BLEED();
                     break;
-                case XSangoBuffProperties.BuffType.BT_POISON:
+                case XSangoBuffProperties.XSangoBuffType.ePOSION:
                     newBuff = new XSGBuff_POISON();
                     break;
-                case XSangoBuffProperties.BuffType.BT_FLAME:
+                case XSangoBuffProperties.XSangoBuffType.eFLAME:
                     newBuff = new XSGBuff_FLAME();
                     break;
-                case XSangoBuffProperties.BuffType.BT_SCOFF:
+                case XSangoBuffProperties.XSangoBuffType.eSCOFF:
                     newBuff = new XSGBuff_SCOFF();
                     break;
-                case XSangoBuffProperties.BuffType.BT_HIDE:
+                case XSangoBuffProperties.XSangoBuffType.eHIDE:
                     newBuff = new XSGBuff_HIDE();
                     break;
-                case XSangoBuffProperties.BuffType.BT_NOMOVE:
+                case XSangoBuffProperties.XSangoBuffType.eNOMOVE:
                     newBuff = new XSGBuff_NOMOVE();
                     break;
-                case XSangoBuffProperties.BuffType.BT_NOPOWER:
+                case XSangoBuffProperties.XSangoBuffType.eNOPOWER:
                     newBuff = new XSGBuff_NOPOWER();
                     break;
-                case XSangoBuffProperties.BuffType.BT_HPLOCK:
+                case XSangoBuffProperties.XSangoBuffType.eHPLOCK:
                     newBuff = new XSGBuff_HPLOCK();
                     break;
-                case XSangoBuffProperties.BuffType.BT_NOPUSH:
+                case XSangoBuffProperties.XSangoBuffType.eNOPUSH:
                     newBuff = new XSGBuff_NOPUSH();
                     break;
-                case XSangoBuffProperties.BuffType.BT_INVINCIBLE:
+                case XSangoBuffProperties.XSangoBuffType.eINVINCIBLE:
                     newBuff = new XSGBuff_INVINCIBLE();
                     break;
-                case XSangoBuffProperties.BuffType.BT_IMP:
+                case XSangoBuffProperties.XSangoBuffType.eIMP:
                     newBuff = new XSGBuff_IMP();
                     break;
-                case XSangoBuffProperties.BuffType.BT_IMM:
+                case XSangoBuffProperties.XSangoBuffType.eIMM:
                     newBuff = new XSGBuff_IMM();
                     break;
-                case XSangoBuffProperties.BuffType.BT_REC:
+                case XSangoBuffProperties.XSangoBuffType.eREC:
                     newBuff = new XSGBuff_REC();
                     break;
-                case XSangoBuffProperties.BuffType.BT_SHP:
+                case XSangoBuffProperties.XSangoBuffType.eSHP:
                     newBuff = new XSGBuff_SHP();
                     break;
-                case XSangoBuffProperties.BuffType.BT_SHM:
+                case XSangoBuffProperties.XSangoBuffType.eSHM:
                     newBuff = new XSGBuff_SHM();
                     break;
-                case XSangoBuffProperties.BuffType.BT_IMC:
+                case XSangoBuffProperties.XSangoBuffType.eIMC:
                     newBuff = new XSGBuff_IMC();
                     break;
-                case XSangoBuffProperties.BuffType.BT_POWER://武力
+                case XSangoBuffProperties.XSangoBuffType.ePOWER://武力
                     newBuff = new XSGBuff_POWER();
                     break;
-                case XSangoBuffProperties.BuffType.BT_MAGIC:
+                case XSangoBuffProperties.XSangoBuffType.eMAGIC:
                     newBuff = new XSGBuff_MAGIC();
                     break;
-                case XSangoBuffProperties.BuffType.BT_HPMAX:
+                case XSangoBuffProperties.XSangoBuffType.eHPMAX:
                     newBuff = new XSGBuff_HPMAX();
                     break;
-                case XSangoBuffProperties.BuffType.BT_ARMOR:
+                case XSangoBuffProperties.XSangoBuffType.eARMOR:
                     newBuff = new XSGBuff_ARMOR();
                     break;
-                case XSangoBuffProperties.BuffType.BT_RESIST:
+                case XSangoBuffProperties.XSangoBuffType.eRESIST:
                     newBuff = new XSGBuff_RESIST();
                     break;
-                case XSangoBuffProperties.BuffType.BT_DODGE:
+                case XSangoBuffProperties.XSangoBuffType.eDODGE:
                     newBuff = new XSGBuff_DODGE();
                     break;
-                case XSangoBuffProperties.BuffType.BT_ATT_SPEED:
+                case XSangoBuffProperties.XSangoBuffType.eATK_SPEED:
                     newBuff = new XSGBuff_ATT_SPEED();
                     break;
-                case XSangoBuffProperties.BuffType.BT_MOVE_SPEED:
+                case XSangoBuffProperties.XSangoBuffType.eMOVE_SPEED:
                     newBuff = new XSGBuff_MOVE_SPEED();
                     break;
-                case XSangoBuffProperties.BuffType.BT_MP_SLOW:
+                case XSangoBuffProperties.XSangoBuffType.eMP_SLOW:
                     newBuff = new XSGBuff_MP_SLOW();
                     break;
-                case XSangoBuffProperties.BuffType.BT_REC_HP_STAGE:
+                case XSangoBuffProperties.XSangoBuffType.eREC_HP_STAGE:
                     newBuff = new XSGBuff_REC_HP_STAGE();
                     break;
-                case XSangoBuffProperties.BuffType.BT_ABSORBHP:
+                case XSangoBuffProperties.XSangoBuffType.eABSORB_HP:
                     newBuff = new XSGBuff_ABSORBHP();
                     break;
-                case XSangoBuffProperties.BuffType.BT_STEALMP:
+                case XSangoBuffProperties.XSangoBuffType.eSTEALMP:
                     newBuff = new XSGBuff_STEALMP();
                     break;
-                case XSangoBuffProperties.BuffType.BT_RPA:
+                case XSangoBuffProperties.XSangoBuffType.eRPA:
                     newBuff = new XSGBuff_RPA();
                     break;
-                case XSangoBuffProperties.BuffType.BT_KRMP:
+                case XSangoBuffProperties.XSangoBuffType.eKRMP:
                     newBuff = new XSGBuff_KRMP();
                     break;
-                case XSangoBuffProperties.BuffType.BT_MARK:
+                case XSangoBuffProperties.XSangoBuffType.eMARK:
                     newBuff = new XSGBuff_MARK();
                     break;
-                case XSangoBuffProperties.BuffType.BT_DEF_PORO:
+                case XSangoBuffProperties.XSangoBuffType.eDEF_PORO:
                     newBuff = new XSGBuff_DEF_PORO();
                     break;
-                case XSangoBuffProperties.BuffType.BT_HURT_PORO:
+                case XSangoBuffProperties.XSangoBuffType.eHURT_PORO:
                     newBuff = new XSGBuff_HURT_PORO();
                     break;
-                case XSangoBuffProperties.BuffType.BT_EXPAND:
+                case XSangoBuffProperties.XSangoBuffType.eEXPAND:
                     newBuff = new XSGBuff_EXPAND();
                     break;
-                case XSangoBuffProperties.BuffType.BT_MAGIC_HURT_PORO:
+                case XSangoBuffProperties.XSangoBuffType.eMAGIC_HURT_PORO:
                     newBuff = new XSGBuff_MAGIC_HURT_PORO();
                     break;
-                case XSangoBuffProperties.BuffType.BT_MAGIC_DEF_PORO:
+                case XSangoBuffProperties.XSangoBuffType.eMAGIC_DEF_PORO:
                     newBuff = new XSGBuff_MAGIC_DEF_PORO();
                     break;
-                case XSangoBuffProperties.BuffType.BT_HEAL_PORO:
+                case XSangoBuffProperties.XSangoBuffType.eHEAL_PORO:
                     newBuff = new XSGBuff_HEAL_PORO();
                     break;
-                case XSangoBuffProperties.BuffType.BT_CURE_PORO:
+                case XSangoBuffProperties.XSangoBuffType.eCURE_PORO:
                     newBuff = new XSGBuff_CURE_PORO();
                     break;
-                case XSangoBuffProperties.BuffType.BT_PURGE:
+                case XSangoBuffProperties.XSangoBuffType.ePURGE:
                     newBuff = new XSGBuff_PURGE();
                     break;
-                case XSangoBuffProperties.BuffType.BT_RPD:
+                case XSangoBuffProperties.XSangoBuffType.eRPD:
                     newBuff = new XSGBuff_RPD();
                     break;
-                case XSangoBuffProperties.BuffType.BT_RMD:
+                case XSangoBuffProperties.XSangoBuffType.eRMD:
                     newBuff = new XSGBuff_RMD();
                     break;
-                case XSangoBuffProperties.BuffType.BT_CRIT:
+                case XSangoBuffProperties.XSangoBuffType.eCRIT:
                     newBuff = new XSGBuff_CRIT();
                     break;
-                case XSangoBuffProperties.BuffType.BT_CRIT_RES:
+                case XSangoBuffProperties.XSangoBuffType.eCRIT_RESIST:
                     newBuff = new XSGBuff_CRIT_RES();
 					break;
-                case XSangoBuffProperties.BuffType.BT_EXILE:
+                case XSangoBuffProperties.XSangoBuffType.eEXILE:
                     newBuff = new XSGBuff_EXILE();
                     break;
-                case XSangoBuffProperties.BuffType.BT_DEAD_DMG:
+                case XSangoBuffProperties.XSangoBuffType.eDead_Dmg:
                     newBuff = new XSGBuff_DEAD_DMG();
                     break;
-                case XSangoBuffProperties.BuffType.BT_MPMAXREDUCE:
+                case XSangoBuffProperties.XSangoBuffType.eMPMax_Reduce:
                     newBuff = new XSGBuff_MPMAXREDUCE();
                     break;
-                case XSangoBuffProperties.BuffType.BT_ChangeBuffLifetime:
+                case XSangoBuffProperties.XSangoBuffType.ChangeBuffLifetime:
                     newBuff = new XSGBuff_ChangeBuffLifetime();
                     break;
-                case XSangoBuffProperties.BuffType.BT_DeadAwardMP:
+                case XSangoBuffProperties.XSangoBuffType.DeadAwardMP:
                     newBuff = new XSGBuff_DeadAwardMP();
                     break;
-                case XSangoBuffProperties.BuffType.BT_IsLaunchSkillAwardMP:
+                case XSangoBuffProperties.XSangoBuffType.IsLaunchSkillAwardMP:
                     newBuff = new XSGBuff_IsLaunchSkillAwardMP();
                     break;
-                case XSangoBuffProperties.BuffType.BT_ImmuneDamage:
+                case XSangoBuffProperties.XSangoBuffType.ImmuneDamage:
                     newBuff = new XSGBuff_ImmuneDamage();
                     break;
-                case XSangoBuffProperties.BuffType.BT_ExtraReduceDamage:
+                case XSangoBuffProperties.XSangoBuffType.ExtraReduceDamage:
                     newBuff = new XSGBuff_ExtraReduceDamage();
                     break;
             

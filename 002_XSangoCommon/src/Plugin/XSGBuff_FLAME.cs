@@ -1,4 +1,4 @@
-using CommonAI.Zone.Instance.InstanceUnit;
+using static CommonAI.Zone.Instance.InstanceUnit;
 using CommonAI.Zone.Instance.Formula;
 
 

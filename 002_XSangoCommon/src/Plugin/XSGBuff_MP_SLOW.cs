@@ -1,7 +1,7 @@
 using CommonAI.Zone.Instance.Formula;
 using CommonAI.Zone;
 using CommonAI.Zone.Instance;
-using CommonAI.Zone.Instance.InstanceUnit;
+using static CommonAI.Zone.Instance.InstanceUnit;
 
 namespace XSangoCommon.Plugin
 {

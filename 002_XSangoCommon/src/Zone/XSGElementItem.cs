@@ -123,6 +123,7 @@ namespace XSangoCommon.Zone
         DEFAULT,
         FORMATE,
         WAIT,
+        BATTLE,
         GUARD,
         GOTO_NEXT,
         GAME_OVER,

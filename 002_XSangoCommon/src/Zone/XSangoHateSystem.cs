@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using CommonAI.Zone.Helper;
 using CommonAI.Zone.Instance.Formula;
-using XSangoCommon.Proto;
 using CommonAI.RTS;
 using CommonAI.Zone.Instance;
 using XSangoCommon.Lua;

@@ -1,7 +1,6 @@
 using System;
 using CommonAI.Zone.Instance;
 using CommonAI.Zone;
-using XSangoCommon.Proto;
 using CommonAI.RTS;
 using XSangoCommon.Lua;
 using CommonAI.Zone.Helper;

@@ -17,7 +17,6 @@ using CommonAI.Zone.Instance.Script;
 using CommonAI.Events;
 
 using XSangoCommon.Plugin;
-using XSangoCommon.AI;
 
 namespace XSangoCommon.Zone
 {

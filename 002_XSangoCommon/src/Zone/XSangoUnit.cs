@@ -636,7 +636,7 @@ namespace XSangoCommon.Zone
                 foreach (int skillId in launchSkillActive)
                 {
                     XSangoSkillProperties skillProperties = Templates.getSkill(skillId).Properties as XSangoSkillProperties;
-                    if (skillProperties.elementJoinType != ElementType.NONE)
+                    if (skillProperties.elementJoinType != ElementJoinType.None)
                     {
                         string type = skillProperties.elementJoinType.ToString();
                         // If two active skills share an element join type, only the first is kept
