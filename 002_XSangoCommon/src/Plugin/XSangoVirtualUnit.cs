@@ -212,7 +212,8 @@ namespace XSangoCommon.Plugin
                         break;
                     }
                 }
-                // The buff may have ended before its last hit lands; that hit does nothing.
+                // The handler of the buff state whose template made the hit. A buff that has
+                // already ended does nothing.
                 if (buff != null)
                 {
                     damage = buff.OnHit(this, attacker, source);

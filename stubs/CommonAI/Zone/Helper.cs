@@ -182,11 +182,6 @@ namespace CommonAI.Zone.Helper
             mExpire = Convert.ToInt64(expire);
         }
 
-        public bool IsEnd
-        {
-            get { return mPass >= mExpire; }
-        }
-
         public bool Update(int intervalMS)
         {
             mPass += intervalMS;

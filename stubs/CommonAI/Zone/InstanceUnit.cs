@@ -36,7 +36,6 @@ namespace CommonAI.Zone.Instance
         private readonly List<SkillState> mSkills = new List<SkillState>();
         private readonly List<BuffState> mBuffs = new List<BuffState>();
         private bool mFieldChanged = false;
-        private bool mActivated = false;
 
         public InstanceUnit(InstanceZone zone, UnitInfo info, string name, byte force, int level)
             : base(zone)
@@ -203,7 +202,6 @@ namespace CommonAI.Zone.Instance
             {
                 changeStateForce(new StateIdle(this));
             }
-            mActivated = true;
             if (OnActivated != null)
             {
                 OnActivated(this);
@@ -220,7 +218,7 @@ namespace CommonAI.Zone.Instance
             {
                 return;
             }
-            if (!IsPaused && mActivated)
+            if (!IsPaused)
             {
                 if (!IsDead && current_hp <= 0)
                 {

@@ -43,10 +43,6 @@ namespace CommonAI.Zone.Instance
         }
 
         public TemplateManager Templates { get; private set; }
-        public InstanceZoneListener Listener
-        {
-            get { return mListener; }
-        }
         /// <summary>
         /// The interval of the tick being run (the last one between ticks).
         /// </summary>
