@@ -189,6 +189,20 @@ public class BattleRuleTests
     }
 
     [Fact]
+    public void ASilenceCutsOffAMagicCastUnderWayBeforeItHits()
+    {
+        LocalBattle b = Duel();
+        XSangoUnit caster = b.Units[0], target = b.Units[1];
+        InstanceUnit.StateSkill cast = caster.launchSkill(HACK, new InstanceUnit.LaunchSkillParam(target.ID, new Vector2(target.X, target.Y), false, 0));
+        (cast.SkillData.Properties as XSangoSkillProperties).SkillProp = XSangoAttackProperties.XSangoAttackPropType.MAGIC;
+        b.Tick();
+        Assert.True(caster.AddBuff(Buff(BuffType.eNOMAGIC, 1000, 0), target));
+        Assert.True(cast.IsDone);
+        Ticks(b, 600);
+        Assert.Equal(1000, target.CurrentHP);
+    }
+
+    [Fact]
     public void ATauntedUnitAttacksTheTaunterAndNotTheNearestEnemy()
     {
         LocalBattle b = Arrange(true, (LocalBattle.UNIT_REBEL, 0, 4, 1, Fighter(p => p.LaunchSkillInterval = 100)),

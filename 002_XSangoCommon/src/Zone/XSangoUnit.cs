@@ -3547,8 +3547,8 @@ namespace XSangoCommon.Zone
 
         private void BlockSkillState(State newState)
         {
-            // A skill in progress is not cut off. It is blocked and then hands over to the new
-            // state. Stun is cleared before the state is changed directly.
+            // A skill in progress is cut off at once and hands over to the new state. Stun is
+            // cleared before the state is changed directly.
             if (CurrentState != null && CurrentState is InstanceUnit.StateSkill)
             {
                 (CurrentState as InstanceUnit.StateSkill).block(newState);

@@ -554,15 +554,14 @@ namespace CommonAI.Zone.Instance
         }
 
         /// <summary>
-        /// Casting a skill (see SkillTemplate). It can not be cut off except by death or stun;
-        /// block(next) names the state that takes over when it ends (idle when null).
+        /// Casting a skill (see SkillTemplate). Only death, stun or block(next) cut it off;
+        /// block(next) hands over to next at once (idle when null).
         /// </summary>
         public class StateSkill : State
         {
             private int mPassTimeMS = 0;
             private bool mAttacked = false;
             private bool mDone = false;
-            private State mNext = null;
 
             public StateSkill(InstanceUnit unit, SkillState skill, LaunchSkillParam param)
                 : base(unit)
@@ -588,11 +587,17 @@ namespace CommonAI.Zone.Instance
             }
 
             /// <summary>
-            /// Hands over to next when the skill ends.
+            /// Ends the cast at once: an attack not yet made is not made, and the unit changes
+            /// to next (idle when null) as when the skill finishes.
             /// </summary>
             public void block(State next)
             {
-                mNext = next;
+                if (mDone)
+                {
+                    return;
+                }
+                mDone = true;
+                Owner.changeState(next != null ? next : new StateIdle(Owner));
             }
 
             protected override void onStart()
@@ -624,7 +629,7 @@ namespace CommonAI.Zone.Instance
                 if (mPassTimeMS >= SkillData.ActionTimeMS && Owner.CurrentState == this)
                 {
                     mDone = true;
-                    Owner.changeState(mNext != null ? mNext : new StateIdle(Owner));
+                    Owner.changeState(new StateIdle(Owner));
                 }
             }
 
