@@ -143,6 +143,23 @@ public class BattleRuleTests
     }
 
     [Fact]
+    public void APurgeTakesOffADispellableDebuffAndLeavesOneThatIsNot()
+    {
+        LocalBattle b = Duel();
+        XSangoUnit target = b.Units[1];
+        BuffTemplate dispellable = Buff(BuffType.eARMOR, 30000, -10), lasting = Buff(BuffType.eARMOR, 30000, -10);
+        (dispellable.Properties as XSangoBuffProperties).IsDispelable = true;
+        (dispellable.Properties as XSangoBuffProperties).IsDebuff = true;
+        (lasting.Properties as XSangoBuffProperties).IsDebuff = true;
+        lasting.ID++;
+        Assert.True(target.AddBuff(dispellable, b.Units[0]));
+        Assert.True(target.AddBuff(lasting, b.Units[0]));
+        Assert.Equal(20, target.GetVirtual().mMirrorProp.PhysicsDefense);
+        Assert.True(target.AddBuff(Buff(BuffType.ePURGE, 30000, 0), target));
+        Assert.Equal(30, target.GetVirtual().mMirrorProp.PhysicsDefense);
+    }
+
+    [Fact]
     public void ADamageOverTimeBuffHurtsAtEachHitWhileItLasts()
     {
         LocalBattle b = Duel();

@@ -316,6 +316,17 @@ namespace XSangoCommon.Plugin
             mBuffMap[buff] = handler;
             mBuffList.Add(handler);
             handler.OnBuffBegin(this, sender);
+            // A purge takes off this unit's dispellable debuffs, each ending as any other buff.
+            if (handler is XSGBuff_PURGE)
+            {
+                foreach (XSGBuffBase other in mBuffList.ToArray())
+                {
+                    if (other.mProp.IsDispelable && other.mProp.IsDebuff)
+                    {
+                        RemoveBuff(other.mTemplateID);
+                    }
+                }
+            }
 
             if (prop.IsHaloBuff && sender == this)
             {
