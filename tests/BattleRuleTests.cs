@@ -362,6 +362,64 @@ public class BattleRuleTests
         Assert.Equal(new int[] { LocalBattle.SKILL_FIRE_VOLLEY, HACK, ALWAYS, AWAKE }, b.Units[1].launchSkillActive);
         Assert.Equal(new int[] { AWAKE, HACK }, b.Units[1].launchSkillQueue);
         Assert.Equal(AWAKE, b.Units[1].awakeReplaceSkillDic[LocalBattle.SKILL_FIRE_VOLLEY]);
+        // Reborn, it queues the replacement again.
+        b.Units[1].Info.RebirthTimeMS = 100;
+        b.Units[1].Kill();
+        Ticks(b, 200);
+        Assert.False(b.Units[1].IsDead);
+        Assert.Equal(new int[] { HACK, AWAKE }, b.Units[1].launchSkillQueue.OrderBy(id => id));
+        // A skill change takes the base skill it is given.
+        b.Units[0].InitSkills(new LaunchSkill(LocalBattle.SKILL_SLASH), new List<LaunchSkill>() { new LaunchSkill(LocalBattle.SKILL_FIRE_VOLLEY) });
+        Assert.Equal(new int[] { LocalBattle.SKILL_SLASH, LocalBattle.SKILL_FIRE_VOLLEY }, b.Units[0].launchSkillQueue);
+    }
+
+    [Fact]
+    public void AFullManaUnitWithNoSkillQueuedLaunchesItsBigSkill()
+    {
+        LocalBattle b = Arrange(false);
+        (b.Battle.DataRoot.Templates.getSkill(LocalBattle.SKILL_FIRE_VOLLEY).Properties as XSangoSkillProperties).SkillType = XSangoSkillType.BigSkill;
+        // The queue names no active skill, so it is empty.
+        b.Units.Add(b.Scene.AddXSangoUnit(LocalBattle.UNIT_GUAN_YU, 1, 0, 4, Fighter(p => { p.LaunchSkillQueue = "9999"; p.MP = 1000; })));
+        b.Units.Add(b.Scene.AddXSangoUnit(LocalBattle.UNIT_REBEL, 1, 1, 4, Fighter()));
+        Assert.True(b.Formate());
+        b.Scene.ChangeToGuardState();
+        b.Units[0].SetAutoLaunchSkill(true);
+        b.Tick();
+        Assert.Equal(LocalBattle.SKILL_FIRE_VOLLEY, b.Units[0].currentSkill.ID);
+        for (int t = 0; t < 300 && b.Units[1].CurrentHP == 1000; t++)
+        {
+            b.Tick();
+        }
+        Assert.True(b.Units[1].CurrentHP < 1000);
+    }
+
+    [Fact]
+    public void ASelfCancellingSkillIsCutOffWhenItsTargetLeavesTheScene()
+    {
+        LocalBattle b = Duel(Fighter(p => p.LaunchSkillInterval = 100));
+        XSangoUnit caster = b.Units[0], target = b.Units[1];
+        (b.Battle.DataRoot.Templates.getSkill(HACK).Properties as XSangoSkillProperties).IsCancelSelf = true;
+        for (int t = 0; t < 300 && !(caster.CurrentState is InstanceUnit.StateSkill); t++)
+        {
+            b.Tick();
+        }
+        InstanceUnit.StateSkill cast = Assert.IsType<InstanceUnit.StateSkill>(caster.CurrentState);
+        // The target leaves at the end of the first tick; the second finds it gone.
+        b.Scene.RemoveObject(target);
+        b.Tick();
+        b.Tick();
+        Assert.True(cast.IsDone);
+    }
+
+    [Fact]
+    public void ACopyOfBuiltPropertiesKeepsItsSkillLevelsAndBuildsAgain()
+    {
+        XSangoUnitProperties prop = Fighter(p => p.SkillInfo.Add(new SkillLevelData() { skillID = HACK, skillLv = 10, skillOpenLv = 20 }));
+        prop.InitUnitPropertiesData();
+        XSangoUnitProperties copy = prop.Clone() as XSangoUnitProperties;
+        Assert.Equal(20, copy.GetSkillOpenLv(HACK));
+        copy.InitUnitPropertiesData();
+        Assert.Equal((10, 20), (copy.GetUnitSkillLv(HACK), copy.GetSkillOpenLv(HACK)));
     }
 }
 
@@ -418,11 +476,19 @@ public class BattleRecordTests
         XSGValidateHitHPEvent hit = new XSGValidateHitHPEvent() { ObjectID = 4, damage = 120, attackUnitID = 3, IsSkill = true, attackSkillID = 1101, IsBuff = true, attackBuffID = 503 };
         XSGValidateHPEvent hp = new XSGValidateHPEvent() { ObjectID = 4 };
         hp.SetMaskValue(XSGValidateHPEvent.HPChange.Lock, 50);
+        hp.SetMaskValue(XSGValidateHPEvent.HPChange.Set, 80);
         XSGValidateMPEvent mp = new XSGValidateMPEvent() { ObjectID = 3 };
         mp.SetMaskValue(XSGValidateMPEvent.MPChange.KillReward, 350);
+        mp.SetMaskValue(XSGValidateMPEvent.MPChange.Skill, 40);
         XSGValidatePropertyEvent property = new XSGValidatePropertyEvent() { ObjectID = 4 };
         property.SetChangeProperty((1L << (int)XSGValidatePropertyEvent.BaseProperty.PhysicsAttack) | (1L << (int)XSGValidatePropertyEvent.BaseProperty.ImmuneState)
             | (1L << (int)XSGValidatePropertyEvent.BaseProperty.ChangeBuffLifetime) | (1L << (int)XSGValidatePropertyEvent.BaseProperty.IsLaunchSkillAwardMP), Unit());
+        XSGValidatePropertyEvent unique = new XSGValidatePropertyEvent() { ObjectID = 4 };
+        unique.SetMaskValue(XSGValidatePropertyEvent.BaseProperty.PhysicsAttack, 190);
+        unique.SetMaskValue(XSGValidatePropertyEvent.BaseProperty.DodgeRate, 400);
+        // Each value goes to the property it names, and the copied ones come from the unit.
+        Assert.Equal((50, 80, 350, 40), (hp.lockHP, hp.setHP, mp.killRewardMP, mp.skillMP));
+        Assert.Equal((190, 400, "101,103"), (unique.PhysicsAttack, unique.DodgeRate, property.ImmuneState));
         XSGValidateSkill skill = new XSGValidateSkill() { ObjectID = 3, launchSkillID = 1101 };
         skill.mask.Set((int)XSGValidateSkill.Skill.Init, true);
         skill.mask.Set((int)XSGValidateSkill.Skill.ActiveQueue, true);

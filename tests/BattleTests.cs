@@ -262,4 +262,19 @@ public class BattleTests
         Unit(3).Kill();
         Assert.Equal(1100, guanYu.CurrentHP);
     }
+
+    [Fact]
+    public void AListenerRemovedAfterItsOwnerLeftTheSceneNoLongerFires()
+    {
+        Formate();
+        battle.Scene.ChangeToGuardState();
+        XSGListenerAdapter listener = new XSGListenerAdapter();
+        listener.AddListener(battle.Scene, Unit(0).GetVirtual(), XSGListenerAdapter.ListenerType.OnEnemyDead, LocalBattle.SKILL_WAR_CRY);
+        battle.Scene.RemoveObject(Unit(0));
+        battle.Tick();
+        listener.RemoveListener();
+        listener.Dispose();
+        Unit(3).Kill();
+        Assert.True(Unit(3).IsDead);
+    }
 }

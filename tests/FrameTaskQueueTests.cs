@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Threading;
 using XSangoCommon;
 using Xunit;
 
@@ -25,5 +26,26 @@ public class FrameTaskQueueTests
             queue.Update();
         }
         Assert.Equal(new[] { "a", "d", "b", "c" }, ran);
+    }
+
+    [Fact]
+    public void TasksAddedFromAnotherThreadWhileItUpdatesAllRun()
+    {
+        int ran = 0;
+        var queue = new FrameTaskQueue();
+        var adder = new Thread(() =>
+        {
+            for (int i = 0; i < 100000; i++)
+            {
+                queue.AddFrameTask(1, () => ran++);
+            }
+        });
+        adder.Start();
+        while (adder.IsAlive)
+        {
+            queue.Update();
+        }
+        queue.Update();
+        Assert.Equal(100000, ran);
     }
 }

@@ -20,19 +20,22 @@ namespace XSangoCommon
         }
 
         /// <summary>
-        /// Update does not take the lock that AddFrameTask uses. Index i is stepped back after a
+        /// Update takes the lock that AddFrameTask uses. Index i is stepped back after a
         /// removal so that the next task is not skipped.
         /// </summary>
         public void Update()
         {
-            for (int i = 0; i < frameTaskList.Count; i++)
+            lock (frameTaskList)
             {
-                FrameTask t = frameTaskList[i];
-                t.Update();
-                if (t.IsOver)
+                for (int i = 0; i < frameTaskList.Count; i++)
                 {
-                    frameTaskList.RemoveAt(i);
-                    i--;
+                    FrameTask t = frameTaskList[i];
+                    t.Update();
+                    if (t.IsOver)
+                    {
+                        frameTaskList.RemoveAt(i);
+                        i--;
+                    }
                 }
             }
         }

@@ -82,7 +82,6 @@ namespace XSangoCommon.Plugin
             // configured floor.
             attackerHitRate = Math.Max(attackerHitRate, XSGSkillTemplateHelper.GetMinHitRateLimit());
 
-            Random random = new Random();
             // Roll in [0, 9999]. A roll above the hit rate misses; otherwise the same roll is
             // compared to dodge, so dodge only applies inside the hit range. With hit 9000 and
             // dodge 1500, rolls 0–1500 dodge and 9001–9999 miss.
@@ -183,7 +182,6 @@ namespace XSangoCommon.Plugin
             int critRate = critStrike + critStrikeRate - defenseCritStrike - defenseCritStrikeRate;
             //防被克制的玩家暴击概率上限
             critRate = Math.Min(critRate, MaxCritRateLimit);
-            Random random = new Random();
             int rate = random.Next(0, 10000);
             // A roll equal to critRate still counts as a crit, so critRate 0 keeps a 1-in-10000
             // chance.
@@ -397,7 +395,6 @@ namespace XSangoCommon.Plugin
             if (buffHitRate.ContainsKey(hitTemp))
             {
                 int overHitRate = buffHitRate[hitTemp];
-                Random random = new Random();
                 int rate = random.Next(0, 10000);
                 // A roll above the threshold resists the debuff. For example, a gap of 3
                 // (threshold 8500) resists about 15% of the time.

@@ -29,6 +29,7 @@ namespace XSangoCommon.Plugin
         #region private members
         private ListenerType mType = ListenerType.None;	//监听类型
         private XSangoVirtualUnit mOwner = null;			//当前监听的武将
+        private InstanceZone mZone = null;					//监听的场景
         private int mSkillID = 0;							//技能ID
         /// <summary>
         /// -1 means unlimited; any other value counts down and removes the listener when it reaches
@@ -74,6 +75,7 @@ namespace XSangoCommon.Plugin
             mType = type;
             mSkillID = skillID;
             mOwner = Owner;
+            mZone = zone;
             // The three death types share one zone handler; the filter in OnUnitDeadHandler tells
             // them apart using mType.
             switch (mType)
@@ -121,9 +123,9 @@ namespace XSangoCommon.Plugin
         /// </summary>
         public void RemoveListener()
         {
-            // Unsubscribing needs the owner's current zone; if the owner has already left the
-            // zone, nothing is removed.
-            InstanceZone zone = this.mOwner.mUnit.Parent;
+            // Unsubscribes from the zone the listener was added to, even if the owner has left it
+            // since.
+            InstanceZone zone = this.mZone;
             if (zone == null)
                 return;
             switch (mType)

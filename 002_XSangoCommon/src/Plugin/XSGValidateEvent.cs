@@ -263,11 +263,13 @@ namespace XSangoCommon.Plugin
         }
 
         /// <summary>
-        /// Fields are picked by the first set bit in enum order, not by maskIndex. Once Hit is set,
-        /// later calls with another index still write hitHP.
+        /// The chain sees only the bit of maskIndex, so the value goes to that field; the bits set
+        /// by earlier calls are put back after it.
         /// </summary>
         public void SetMaskValue(int maskIndex, int changeValue)
         {
+            byte earlier = mask.Mask;
+            mask.Mask = 0;
             mask.Set(maskIndex, true);
             if (IsMASK_Hit)
             {
@@ -292,7 +294,8 @@ namespace XSangoCommon.Plugin
             else if (IsMASK_Set)
             {
                 setHP = changeValue;
-            }              
+            }
+            mask.Mask |= earlier;
         }
 
     }
@@ -463,11 +466,12 @@ namespace XSangoCommon.Plugin
         }
 
         /// <summary>
-        /// As in the HP event, the first set bit decides which field gets the value, so setting a
-        /// second kind on the same event overwrites the earlier field.
+        /// As in the HP event, the value goes to maskIndex's field and earlier bits stay set.
         /// </summary>
         public void SetMaskValue(int maskIndex, int changeValue)
         {
+            byte earlier = mask.Mask;
+            mask.Mask = 0;
             mask.Set(maskIndex, true);
             if (IsMASK_Attack)
             {
@@ -497,6 +501,7 @@ namespace XSangoCommon.Plugin
             {
                 setMP = changeValue;
             }
+            mask.Mask |= earlier;
         }
 
     }

@@ -329,12 +329,14 @@ namespace XSangoCommon.Plugin {
         {
 
             // Bits set by earlier calls stay set, so the mask only accumulates until
-            // SetChangeProperty replaces it.
+            // SetChangeProperty replaces it. The chain below sees only the bit just set, so the
+            // value goes to maskIndex's property; the earlier bits are put back after it.
+            long earlier = this.mask.Mask;
+            this.mask.Mask = 0;
             this.mask.Set(maskIndex, true);
             this.IsValidateChange = false;
-            // The value goes to the lowest-numbered property whose bit is set, testing in
-            // BaseProperty order. The short properties keep only the low 16 bits (70000 becomes
-            // 4464), and the bool property becomes true for any nonzero value.
+            // The short properties keep only the low 16 bits (70000 becomes 4464), and the bool
+            // property becomes true for any nonzero value.
             if (IsMASK_HPMax) HPMax = changeValue;
             else if (IsMASK_PhysicsAttack) PhysicsAttack = changeValue;
             else if (IsMASK_PhysicsDefense) PhysicsDefense = changeValue;
@@ -380,7 +382,7 @@ namespace XSangoCommon.Plugin {
             else if (IsMASK_ChangeBuffLifetime) ChangeBuffLifetime = (short)changeValue;
             else if (IsMASK_DeadAwardMP) DeadAwardMP = (short)changeValue;
             else if (IsMASK_IsLaunchSkillAwardMP) IsLaunchSkillAwardMP = (changeValue != 0);
-      
+            this.mask.Mask |= earlier;
         }
 
         /// <summary>
@@ -422,6 +424,7 @@ namespace XSangoCommon.Plugin {
             if (IsMASK_MoveSpeedRate) MoveSpeedRate =prop.MoveSpeedRate;
             if (IsMASK_AbsorbHP) AbsorbHP =prop.AbsorbHP;
             if (IsMASK_StealMP) StealMP =prop.StealMP;
+            if (IsMASK_ImmuneState) ImmuneState = prop.ImmuneState;
             if (IsMASK_ReboundPhyAtt) ReboundPhyAtt =prop.ReboundPhyAtt;
             if (IsMASK_AbsorbPhyAtt) AbsorbPhyAtt =prop.AbsorbPhyAtt;
             if (IsMASK_AbsorbMagAtt) AbsorbMagAtt =prop.AbsorbMagAtt;

@@ -716,8 +716,9 @@ namespace XSangoCommon.Plugin
             // list unchanged.
             result.SkillInfo = new List<SkillLevelData>(this.SkillInfo);
             // The level map is copied directly, so levels changed through SetSkillLv carry over
-            // even though they are not in SkillInfo.
+            // even though they are not in SkillInfo. The open levels come along with it.
             result.mSkillInfoMap = new Dictionary<int, int>(this.mSkillInfoMap);
+            result.mSkillOpenLv = new Dictionary<int, int>(this.mSkillOpenLv);
 
             result.hurtPoro = this.hurtPoro;
             result.defPoro = this.defPoro;
@@ -903,7 +904,7 @@ namespace XSangoCommon.Plugin
 
         #region 属性计算
         /// <summary>
-        /// Builds the skill lookup maps from SkillInfo. Call it once, after SkillInfo is filled,
+        /// Builds the skill lookup maps from SkillInfo. Call it after SkillInfo is filled,
         /// either by ReadExternal or by direct assignment.
         /// </summary>
         public void InitUnitPropertiesData()
@@ -930,13 +931,12 @@ namespace XSangoCommon.Plugin
             }
             foreach (SkillLevelData skillLvData in this.SkillInfo)
             {
-                // Dictionary.Add throws ArgumentException on a skillID that is already present.
-                // SkillInfo must not repeat a skillID, and this must run only once per instance,
-                // because neither map is cleared first.
-                mSkillInfoMap.Add(skillLvData.skillID, skillLvData.skillLv);
+                // A skillID already in the maps, as in a copy that Clone made of built maps, takes
+                // SkillInfo's values again; neither map is cleared first.
+                mSkillInfoMap[skillLvData.skillID] = skillLvData.skillLv;
                 // mSkillOpenLv has no null check, unlike mSkillInfoMap above. It relies on its
                 // field initializer.
-                mSkillOpenLv.Add(skillLvData.skillID, skillLvData.skillOpenLv);
+                mSkillOpenLv[skillLvData.skillID] = skillLvData.skillOpenLv;
             }
         }
         /// <summary>

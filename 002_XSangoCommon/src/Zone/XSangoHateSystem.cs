@@ -97,10 +97,8 @@ namespace XSangoCommon.Zone
         public void FreshHateList()
         {
             XSangoUnit unit = null;
-            for (int i = 0; i < enemyUnitList.Count; i++)
+            for (int i = 0; i < unitList.Count; i++)
             {
-                // The loop bound is enemyUnitList but the index reads the base unitList, so both
-                // lists are expected to stay in the same order.
                 HateInfo pInfo = unitList[i];
 
                 if (!pInfo.Unit.IsActive)
@@ -200,6 +198,13 @@ namespace XSangoCommon.Zone
             if (enemyUnitList.Contains(unit))
             {
                 enemyUnitList.Remove(unit);
+                HateInfo info;
+                if (unitMap.TryGetValue(unit.ID, out info))
+                {
+                    unitList.Remove(info);
+                    unitMap.Remove(unit.ID);
+                    onTargetRemoved(info);
+                }
             }
         }
 
@@ -314,10 +319,7 @@ namespace XSangoCommon.Zone
             {
                 if (enemyUnitList.Count > 0)
                 {
-                    // A new Random is created on every call. Calls made close together can share a
-                    // seed and pick the same index.
-                    System.Random rand = new System.Random();
-                    int n = rand.Next(0, enemyUnitList.Count);
+                    int n = Owner.RandomN.Next(0, enemyUnitList.Count);
                     return enemyUnitList[n];
                 }
             }
@@ -331,8 +333,7 @@ namespace XSangoCommon.Zone
                 }
                 if (exceptmelist.Count > 0)
                 {
-                    System.Random rand = new System.Random();
-                    int n = rand.Next(0, exceptmelist.Count);
+                    int n = Owner.RandomN.Next(0, exceptmelist.Count);
                     return exceptmelist[n];
                 }
             }

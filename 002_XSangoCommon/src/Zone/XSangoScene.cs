@@ -340,9 +340,9 @@ namespace XSangoCommon.Zone
 			                            bool isRescue = false,
 			                            Vector2 targetPos = null)
 		{
-			// Clone() is called before the null check, so an unknown templateID throws here. The
-			// clone keeps per-unit property changes off the shared template.
-			UnitInfo unit = Templates.getUnit(templateID).Clone() as UnitInfo;
+			// An unknown templateID gives null. The clone keeps per-unit property changes off the
+			// shared template.
+			UnitInfo unit = Templates.getUnit(templateID)?.Clone() as UnitInfo;
 			if (unit == null && editorTemplates != null)
 			{
 				unit = Templates.getUnit(templateID);
@@ -458,10 +458,10 @@ namespace XSangoCommon.Zone
 
 		public XSangoPlayerUnit AddMasterUnit(int templateID, XSangoUnitProperties propoerties, byte force = 0)
 		{
-			UnitInfo info = Templates.getUnit(templateID);
+			UnitInfo info = Templates.getUnit(templateID)?.Clone() as UnitInfo;
             if (info == null && editorTemplates != null)
             {
-                info = Templates.getUnit(templateID).Clone() as UnitInfo;
+                info = Templates.getUnit(templateID);
             }
 			if (info != null)
 			{

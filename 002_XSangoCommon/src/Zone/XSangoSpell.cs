@@ -16,8 +16,8 @@ namespace XSangoCommon.Zone
 		}
 
         /// <summary>
-        /// Spells launched or sent by the feature unit, or launched by a unit with a big skill
-        /// feature, keep running; all others pause.
+        /// Spells launched or sent by the feature unit, or by a unit with a big skill feature,
+        /// keep running; all others pause.
         /// </summary>
         public void FeatureStart(int featureID)
         {
@@ -33,7 +33,7 @@ namespace XSangoCommon.Zone
             {
                 return;
             }
-            if (this.Sender != null && this.Sender is XSangoUnit && (this.Launcher as XSangoUnit).IsBigSkillFeature)
+            if (this.Sender != null && this.Sender is XSangoUnit && (this.Sender as XSangoUnit).IsBigSkillFeature)
             {
                 return;
             }

@@ -727,15 +727,33 @@ namespace XSangoCommon.Zone
                 }
             }
         }
+        /// <summary>
+        /// Builds the queue as InitSkillSystem does: the avatar queue when it is set, and the
+        /// awakening replacements in the launch queue.
+        /// </summary>
         private void ResetSkillQueue()
         {
             currentSkill = null;
             launchSkillQueue = new Queue<int>();
             if (string.IsNullOrEmpty(xSangoProp.LaunchSkillQueue) || mIsMakeAvatar)
             {
-                foreach (int id in launchSkillActive)
+                if (string.IsNullOrEmpty(xSangoProp.MakeAvatarSkillQueue))
                 {
-                    launchSkillQueue.Enqueue(id);
+                    foreach (int id in launchSkillActive)
+                    {
+                        launchSkillQueue.Enqueue(id);
+                    }
+                }
+                else
+                {
+                    foreach (string halfOfskill in xSangoProp.MakeAvatarSkillQueue.Split(','))
+                    {
+                        int id = 0;
+                        if (int.TryParse(halfOfskill, NumberStyles.Integer, CultureInfo.InvariantCulture, out id) && launchSkillActive.Contains(id))
+                        {
+                            launchSkillQueue.Enqueue(id);
+                        }
+                    }
                 }
             }
             else
@@ -752,7 +770,8 @@ namespace XSangoCommon.Zone
                     {
                         if (launchSkillActive.Contains(id))
                         {
-                            launchSkillQueue.Enqueue(id);
+                            int replaceID;
+                            launchSkillQueue.Enqueue(awakeReplaceSkillDic.TryGetValue(id, out replaceID) ? replaceID : id);
                         }
                     }
                 }
@@ -764,7 +783,7 @@ namespace XSangoCommon.Zone
             List<int> rlt = new List<int>();
             if (baseSkill != null)
             {
-                PushSkillIntoSkillList(Info.BaseSkillID, rlt);
+                PushSkillIntoSkillList(baseSkill, rlt);
             }
             if (list == null)
             {
@@ -2205,7 +2224,7 @@ namespace XSangoCommon.Zone
                 if ((skillState.SkillData.Properties as XSangoSkillProperties).IsCancelSelf)
                 {
                     InstanceUnit unit = skillState.zone.getUnit(targetUnitID);
-                    if(unit.IsDead)
+                    if(unit == null || unit.IsDead)
                     {
                         skillState.block(null);
                     }
@@ -2968,7 +2987,7 @@ namespace XSangoCommon.Zone
                 {
                     // The skill being replaced is saved in edgeOutSkill, so the next call to
                     // getNextQueueSkill brings it back instead of moving the queue on.
-                    if (!IsBigSkill(currentSkill.ID))
+                    if (currentSkill == null || !IsBigSkill(currentSkill.ID))
                     {
                         edgeOutSkill = currentSkill;
                         currentSkill = st;
