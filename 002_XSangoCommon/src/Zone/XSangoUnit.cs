@@ -654,6 +654,15 @@ namespace XSangoCommon.Zone
             }
 
             //根据已激活的技能字符串或者 激活技能集 初始化技能队列，
+            ResetSkillQueue();
+        }
+        /// <summary>
+        /// Builds the launch queue from the active skills, at start, on a skill change and on
+        /// rebirth.
+        /// </summary>
+        private void ResetSkillQueue()
+        {
+            currentSkill = null;
             launchSkillQueue = new Queue<int>();
             // An empty LaunchSkillQueue, or avatar mode, falls back to MakeAvatarSkillQueue. If
             // that is also empty, the queue is the active list in its own order.
@@ -722,56 +731,6 @@ namespace XSangoCommon.Zone
                         else
                         {
                             launchSkillQueue.Enqueue(id);
-                        }
-                    }
-                }
-            }
-        }
-        /// <summary>
-        /// Builds the queue as InitSkillSystem does: the avatar queue when it is set, and the
-        /// awakening replacements in the launch queue.
-        /// </summary>
-        private void ResetSkillQueue()
-        {
-            currentSkill = null;
-            launchSkillQueue = new Queue<int>();
-            if (string.IsNullOrEmpty(xSangoProp.LaunchSkillQueue) || mIsMakeAvatar)
-            {
-                if (string.IsNullOrEmpty(xSangoProp.MakeAvatarSkillQueue))
-                {
-                    foreach (int id in launchSkillActive)
-                    {
-                        launchSkillQueue.Enqueue(id);
-                    }
-                }
-                else
-                {
-                    foreach (string halfOfskill in xSangoProp.MakeAvatarSkillQueue.Split(','))
-                    {
-                        int id = 0;
-                        if (int.TryParse(halfOfskill, NumberStyles.Integer, CultureInfo.InvariantCulture, out id) && launchSkillActive.Contains(id))
-                        {
-                            launchSkillQueue.Enqueue(id);
-                        }
-                    }
-                }
-            }
-            else
-            {
-                string[] strArray = xSangoProp.LaunchSkillQueue.Split(',');
-                foreach (string halfOfskill in strArray)
-                {
-                    if (halfOfskill == "")
-                    {
-                        continue;
-                    }
-                    int id = 0;
-                    if (int.TryParse(halfOfskill, NumberStyles.Integer, CultureInfo.InvariantCulture, out id))
-                    {
-                        if (launchSkillActive.Contains(id))
-                        {
-                            int replaceID;
-                            launchSkillQueue.Enqueue(awakeReplaceSkillDic.TryGetValue(id, out replaceID) ? replaceID : id);
                         }
                     }
                 }
