@@ -237,6 +237,22 @@ public class BattleRuleTests
     }
 
     [Fact]
+    public void AnEnemyDroppedFromTheHateListLeavesItAndADeadOneIsPurged()
+    {
+        LocalBattle b = Arrange(false, (LocalBattle.UNIT_REBEL, 0, 4, 1, Fighter()),
+            (LocalBattle.UNIT_REBEL, 1, 4, 1, Fighter()), (LocalBattle.UNIT_REBEL, 1, 8, 1, Fighter()));
+        XSangoHateSystem hate = b.Units[0].mHateSystem;
+        hate.AddEnemyUnit(b.Units[1]);
+        hate.AddEnemyUnit(b.Units[2]);
+        hate.targetInsUnit = b.Units[1];
+        hate.RemoveEnemyUnit(b.Units[1]);
+        b.Units[2].Kill();
+        hate.FreshHateList();
+        Assert.Empty(hate.GetEnemyUnitList());
+        Assert.Null(hate.targetInsUnit);
+    }
+
+    [Fact]
     public void APhysicalImmunityTakesNoPhysicalHitOrBuff()
     {
         LocalBattle b = Duel();
@@ -325,6 +341,11 @@ public class BattleRuleTests
         unit.AddBuff(kept, unit);
         Assert.Equal(1500, scaled.LifeTimeMS);
         Assert.Equal(1000, kept.LifeTimeMS);
+        // A long lifetime is scaled without overflow.
+        BuffTemplate lasting = Buff(BuffType.eCRIT_RESIST, 200000, 0);
+        (lasting.Properties as XSangoBuffProperties).IsChangeLifetime = true;
+        unit.AddBuff(lasting, unit);
+        Assert.Equal(300000, lasting.LifeTimeMS);
         // 10000 - 9999 = 1 would make it 0 ms; it keeps 1.
         Assert.True(unit.AddBuff(Buff(BuffType.ChangeBuffLifetime, 30000, -9999), unit));
         BuffTemplate shortest = Buff(BuffType.eCRIT, 1000, 0);

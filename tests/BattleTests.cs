@@ -217,6 +217,23 @@ public class BattleTests
     }
 
     [Fact]
+    public void EachUnitOfAScriptedSummonBatchKeepsItsOwnBuffs()
+    {
+        Formate();
+        XSangoUnit zhuge = Unit(1);
+        XSGLuaSkillData data = zhuge.CreateXSGLuaSkillData();
+        data.interceptType = XSGLuaSkillData.InterceptType.eTrySummonUnit;
+        data.targetInfo = zhuge.Templates.getUnit(LocalBattle.UNIT_WOODEN_OX).Clone() as UnitInfo;
+        data.maxCount = 2;
+        zhuge.SetXSGLuaSkillData(data);
+        List<InstanceUnit> oxen = zhuge.summonUnit(new SummonUnit() { UnitTemplateID = LocalBattle.UNIT_WOODEN_OX, Count = 2 });
+        BuffTemplate stun = new BuffTemplate() { ID = 900, LifeTimeMS = 5000, Properties = new XSangoBuffProperties() { BuffType = XSangoBuffProperties.XSangoBuffType.eVERTIGO } };
+        Assert.True((oxen[0] as XSangoUnit).AddBuff(stun, zhuge));
+        Assert.True((oxen[0] as XSangoUnit).GetVirtual().hasStunBuff);
+        Assert.False((oxen[1] as XSangoUnit).GetVirtual().hasStunBuff);
+    }
+
+    [Fact]
     public void ATimedVolleyFiresThreeFireArrowsOneAfterAnother()
     {
         Formate();

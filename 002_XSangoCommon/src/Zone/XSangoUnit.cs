@@ -132,6 +132,7 @@ namespace XSangoCommon.Zone
             catch (Exception e)
             {
                 XSGLogger.GetInstance().Log("XSangoUnit单位初始化错误!" + e.ToString());
+                throw;
             }
 
         }
@@ -3113,7 +3114,7 @@ namespace XSangoCommon.Zone
             {
                 if (owner != null && owner.IsActive && (summonUnit) != null && mXSGLuaSkillData.targetInfo != null)
                 {
-                    summonUnit = mXSGLuaSkillData.targetInfo;
+                    summonUnit = mXSGLuaSkillData.targetInfo.Clone() as CommonAI.Zone.UnitInfo;
                     // The first summon of a batch kills the old summons and reads the batch size
                     // from the script data. When the count reaches maxCount the batch is reset.
                     if ( !isStartSummonCount )
@@ -3308,7 +3309,7 @@ namespace XSangoCommon.Zone
                     // The scale is in parts of 10000. For example, lifetime 5000 with
                     // ChangeBuffLifetime 15000 gives 7500. A value of 10000 or 0 or less leaves
                     // the lifetime as it is.
-                    int calcedLifeTime = (int)(buff.LifeTimeMS * unitProp.ChangeBuffLifetime / 10000);
+                    int calcedLifeTime = (int)((long)buff.LifeTimeMS * unitProp.ChangeBuffLifetime / 10000);
 
                     // The result is kept at 1 ms or more, so a small scale cannot give a zero
                     // lifetime.
