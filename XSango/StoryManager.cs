@@ -47,12 +47,12 @@ class StoryManager
 
         object luaRet = XSanguoLuaEngine.Lua.doString("return Story.LoadStory(" + storyId.ToString() + ")");
         // The previous story is already stopped, so a failed load leaves no active story.
-        if (null == luaRet || !(luaRet is SLua.LuaTable))
+        if (!(luaRet is SLua.LuaTable storyTable))
         {
             return null;
         }
 
-        currentStory = new StoryScript(storyId, luaRet as SLua.LuaTable);
+        currentStory = new StoryScript(storyId, storyTable);
         // Copies the handlers as they are now; later changes to OnStoryStop do not reach this
         // story.
         currentStory.finishCallback = OnStoryStop;

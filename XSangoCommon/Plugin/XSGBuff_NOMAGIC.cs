@@ -31,10 +31,10 @@ namespace XSangoCommon.Plugin
 
             State state = unitVirtual.mUnit.GetUnitCurrentState();
             // Only a unit in a skill state is interrupted; other states are left alone.
-            if (state != null && state is StateSkill)
+            if (state is StateSkill stateSkill)
             {
 
-                SkillTemplate skillData = (state as StateSkill).SkillData;
+                SkillTemplate skillData = stateSkill.SkillData;
                 // The cast assumes every skill's Properties is XSangoSkillProperties; any other
                 // type throws here.
                 XSangoSkillProperties skillProp = (XSangoSkillProperties)(skillData.Properties);
@@ -42,7 +42,7 @@ namespace XSangoCommon.Plugin
                 // Only magic-type skills are interrupted; other skill types keep casting.
                 if (skillProp.SkillProp == XSangoAttackProperties.XSangoAttackPropType.MAGIC)
                 {
-                    (state as StateSkill).block(null);
+                    stateSkill.block(null);
                     if (XSGLogger.LogEnable)
                     {
                         XSGLogger.GetInstance().Log("沉默buff打断 " + unitVirtual.mInfo.Name + " 正在释放的技能: " + skillData.Name);

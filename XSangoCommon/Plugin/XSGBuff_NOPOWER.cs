@@ -28,15 +28,15 @@ namespace XSangoCommon.Plugin
                 return;
             // Only a skill state can be interrupted; any other current state leaves the buff with
             // nothing more to do here.
-            if (state is StateSkill)
+            if (state is StateSkill stateSkill)
             {
-                CommonAI.Zone.SkillTemplate skillTemplate = (state as StateSkill).SkillData;
+                CommonAI.Zone.SkillTemplate skillTemplate = stateSkill.SkillData;
                 XSangoSkillProperties prop = skillTemplate.Properties as XSangoSkillProperties;
                 // Normal attacks are left running, so a disarmed unit is only stopped mid-cast for
                 // physical skills of other types.
                 if (prop.SkillProp == XSangoAttackProperties.XSangoAttackPropType.PHYSICAL && prop.SkillType != XSangoSkillType.NormalSkill)
                 {
-                    (state as StateSkill).block(null);
+                    stateSkill.block(null);
                     XSGLogger.GetInstance().Log("缴械buff打断 " + unitVirtual.mInfo.Name + " 正在释放的技能: " + skillTemplate.Name);
                 }
             }

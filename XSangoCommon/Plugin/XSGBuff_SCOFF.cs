@@ -30,10 +30,10 @@ namespace XSangoCommon.Plugin
         public override void OnBuffBegin(XSangoVirtualUnit unitVirtual, XSangoVirtualUnit sender)
         {
             //计算buff作用时减去的属性
-            pa = (int)(unitVirtual.mProp.PhysicsAttack * ((float)mProp.EffectValue / 10000.0f));
+            pa = (int)(unitVirtual.mProp.PhysicsAttack * (mProp.EffectValue / 10000.0f));
             // Same 10000-equals-100% scale, truncated toward zero: 2500 with base magic attack 150
             // gives (int)37.5 = 37.
-            ma = (int)(unitVirtual.mProp.MagicAttack * ((float)mProp.EffectValue / 10000.0f));
+            ma = (int)(unitVirtual.mProp.MagicAttack * (mProp.EffectValue / 10000.0f));
 
             unitVirtual.mMirrorProp.PhysicsAttack -= pa;
             unitVirtual.mMirrorProp.MagicAttack -= ma;

@@ -88,7 +88,7 @@ namespace XSangoCommon.Plugin
             
             // HP lock is applied last, so the returned value may be lower than the damage used for
             // tips and MP gain.
-            damage = (int)hitter.CalHPLockEffect(damage);
+            damage = hitter.CalHPLockEffect(damage);
 
             
             return damage;

@@ -217,9 +217,8 @@ namespace XSangoCommon.Plugin
         public override void OnUnitHandleNetMessage(InstanceUnit unit, ObjectAction action)
         {
 			// Actions other than a skill launch are ignored.
-			if (action is UnitLaunchSkillAction)
+			if (action is UnitLaunchSkillAction realAction)
             {
-				UnitLaunchSkillAction realAction = action as UnitLaunchSkillAction;
 				// Only XSangoPlayerUnit handles this. For any other unit type the cast gives null
 				// and the call throws.
 				var xsgUnit = unit as XSangoCommon.Zone.XSangoPlayerUnit;

@@ -166,9 +166,9 @@ namespace XSangoCommon.Plugin
         {
             for (int i = mBuffList.Count - 1; i >= 0; --i)
             {
-                if (mBuffList[i] is XSGBuff_SCOFF)
+                if (mBuffList[i] is XSGBuff_SCOFF scoff)
                 {
-                    return mBuffList[i] as XSGBuff_SCOFF;
+                    return scoff;
                 }
             }
             return null;
@@ -484,13 +484,13 @@ namespace XSangoCommon.Plugin
             XSGBuffBase[] buffs = mBuffList.ToArray();
             for (int i = 0; i < buffs.Length && damage > 0; ++i)
             {
-                if (buffs[i] is XSGBuff_SHP)
+                if (buffs[i] is XSGBuff_SHP shp)
                 {
-                    damage = (buffs[i] as XSGBuff_SHP).AbsorbDamage(damage, attacker, this, source);
+                    damage = shp.AbsorbDamage(damage, attacker, this, source);
                 }
-                else if (buffs[i] is XSGBuff_SHM)
+                else if (buffs[i] is XSGBuff_SHM shm)
                 {
-                    damage = (buffs[i] as XSGBuff_SHM).AbsorbDamage(damage, attacker, this, source);
+                    damage = shm.AbsorbDamage(damage, attacker, this, source);
                 }
             }
             if (damage <= 0)

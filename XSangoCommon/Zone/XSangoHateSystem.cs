@@ -369,7 +369,7 @@ namespace XSangoCommon.Zone
             // The list is sorted by eMP, and the first entry that is not full wins.
             for (int i = 0; i < aimList.Count;++i )
             {
-                unit = aimList[i] as XSangoUnit;
+                unit = aimList[i];
                 if (unit.current_mp == unit.max_mp)
                 {
                     continue;

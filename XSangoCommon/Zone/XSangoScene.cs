@@ -276,9 +276,9 @@ namespace XSangoCommon.Zone
 		{
 			foreach (InstanceZoneObject zoneObject in allObjs())
 			{
-				if (zoneObject is XSangoUnit)
+				if (zoneObject is XSangoUnit xUnit)
 				{
-					(zoneObject as XSangoUnit).TriggerValidatePropertyChange();
+					xUnit.TriggerValidatePropertyChange();
 				}
 					
 			}
@@ -441,7 +441,7 @@ namespace XSangoCommon.Zone
 
 		private bool isSameForceUnit(InstanceZoneObject zoneObject, byte force)
 		{
-			if ((zoneObject is XSangoUnit) && !(zoneObject is XSangoPlayerUnit) && (zoneObject as XSangoUnit).Force == force)
+			if ((zoneObject is XSangoUnit) && !(zoneObject is XSangoPlayerUnit) && zoneObject.Force == force)
 			{
 				return true;
 			}
@@ -580,9 +580,8 @@ namespace XSangoCommon.Zone
 		{
 			foreach (InstanceZoneObject zoneObject in allObjs())
 			{
-				if ((zoneObject is XSangoUnit) && !(zoneObject is XSangoPlayerUnit))
+				if (zoneObject is XSangoUnit u && !(zoneObject is XSangoPlayerUnit))
 				{
-					XSangoUnit u = zoneObject as XSangoUnit;
 					if (u.isSummon)
 					{
 						// The HP is reported as 0 to the validation server before the kill, so
@@ -616,9 +615,9 @@ namespace XSangoCommon.Zone
 			state = StageState.GUARD;
 			foreach (InstanceZoneObject zoneObject in allObjs())
 			{
-				if (zoneObject is XSangoUnit)
+				if (zoneObject is XSangoUnit xUnit)
 				{
-					(zoneObject as XSangoUnit).ChangeToGuardState(); //切换为StateGuard流程
+					xUnit.ChangeToGuardState(); //切换为StateGuard流程
 				}
 			}
 		}
@@ -655,9 +654,8 @@ namespace XSangoCommon.Zone
 			state = StageState.WAIT; //切换为_WAIT状态
 			foreach (InstanceZoneObject zoneObject in allObjs())
 			{
-				if (zoneObject is XSangoUnit)
+				if (zoneObject is XSangoUnit u)
 				{
-					XSangoUnit u = zoneObject as XSangoUnit;
 					u.ChangeToWaitState();
 				}
 			}
@@ -684,9 +682,8 @@ namespace XSangoCommon.Zone
 			float maxRightX = 20;
 			foreach (InstanceZoneObject zoneObject in allObjs())
 			{
-				if (zoneObject is XSangoUnit && !(zoneObject is XSangoPlayerUnit))
+				if (zoneObject is XSangoUnit xUnit && !(zoneObject is XSangoPlayerUnit))
 				{
-					XSangoUnit xUnit = zoneObject as XSangoUnit;
 					// IsFormateReady is evaluated first, so every unit gets ChangeToFormate even
 					// after one is found not ready.
 					allEnter = IsFormateReady(xUnit) && allEnter;
@@ -751,9 +748,8 @@ namespace XSangoCommon.Zone
 			// BeginGotoNext.
 			foreach (InstanceZoneObject zoneObject in allObjs())
 			{
-				if (zoneObject is XSangoUnit && !(zoneObject is XSangoPlayerUnit))
+				if (zoneObject is XSangoUnit xUnit && !(zoneObject is XSangoPlayerUnit))
 				{
-					XSangoUnit xUnit = zoneObject as XSangoUnit;
 					if (xUnit.Force == 0)
 					{
 						allEnter = IsIntoNext(xUnit) && allEnter;
@@ -795,9 +791,8 @@ namespace XSangoCommon.Zone
 		{
 			foreach (InstanceZoneObject zoneObject in allObjs())
 			{
-				if (zoneObject is XSangoUnit && !(zoneObject is XSangoPlayerUnit))
+				if (zoneObject is XSangoUnit u && !(zoneObject is XSangoPlayerUnit))
 				{
-					XSangoUnit u = zoneObject as XSangoUnit;
 					// Re-run each tick, so units added later also get the game-over state, but
 					// only once.
 					if (!u.IsInStateGameOver)
@@ -817,13 +812,13 @@ namespace XSangoCommon.Zone
 			isFreshFeatureOver = false;
 			foreach (InstanceZoneObject zoneObject in allObjs())
 			{
-				if (zoneObject is XSangoUnit && !(zoneObject is XSangoPlayerUnit))
+				if (zoneObject is XSangoUnit xUnit && !(zoneObject is XSangoPlayerUnit))
 				{
-					(zoneObject as XSangoUnit).Pause(true);
+					xUnit.Pause(true);
 				}
-				if (zoneObject is XSangoSpell)
+				if (zoneObject is XSangoSpell spell)
 				{ 
-					(zoneObject as XSangoSpell).FeatureStart(featureID);
+					spell.FeatureStart(featureID);
 				}
 			}
 		}

@@ -33,7 +33,7 @@ namespace XSangoCommon.Zone
             {
                 return;
             }
-            if (this.Sender != null && this.Sender is XSangoUnit && (this.Sender as XSangoUnit).IsBigSkillFeature)
+            if (this.Sender is XSangoUnit senderUnit && senderUnit.IsBigSkillFeature)
             {
                 return;
             }

@@ -1236,7 +1236,7 @@ namespace XSangoCommon.Zone
                         xunit.getNextQueueSkill();
                     }
                 }
-                var state = xunit.LaunchSkill(xunit.currentSkill.ID, target.ID, target.X, target.Y) as StateSkill;
+                var state = xunit.LaunchSkill(xunit.currentSkill.ID, target.ID, target.X, target.Y);
                 // If the launch fails, no mana is spent and none is gained.
                 if (state == null)
                 {
@@ -2123,7 +2123,7 @@ namespace XSangoCommon.Zone
         }
         public virtual bool select(ViewTrigger src, InstanceZoneObject obj)
         {
-            if (obj is InstanceUnit && (obj as InstanceUnit).IsActive && this.IsActive)
+            if (obj is InstanceUnit unit && unit.IsActive && this.IsActive)
             {
                 // The unit never selects itself, and inactive units are never selected.
                 if (obj.ID == ID)
@@ -2178,9 +2178,8 @@ namespace XSangoCommon.Zone
         }
         private void DetectSkillCancel()
         {
-            if (CurrentState is InstanceUnit.StateSkill)
+            if (CurrentState is InstanceUnit.StateSkill skillState)
             {
-                InstanceUnit.StateSkill skillState = CurrentState as InstanceUnit.StateSkill;
                 if ((skillState.SkillData.Properties as XSangoSkillProperties).IsCancelSelf)
                 {
                     InstanceUnit unit = skillState.zone.getUnit(targetUnitID);
@@ -2269,9 +2268,8 @@ namespace XSangoCommon.Zone
             }
             if (state is InstanceUnit.StateDamage)
             {
-                if (old_state is StateGuard)
+                if (old_state is StateGuard stateGuard)
                 {
-                    var stateGuard = old_state as StateGuard;
                     // Readiness is remembered when the unit is hit out of guard.
                     mGuardStateActionFlag = stateGuard.IsCanDoAction();
                 }
@@ -2378,9 +2376,8 @@ namespace XSangoCommon.Zone
                 List<InstanceZoneObject> list = Parent.getNearObjects(X, Y, BodyBlockSize);
                 foreach (InstanceZoneObject u in list)
                 {
-                    if (u is XSangoUnit)
+                    if (u is XSangoUnit xu)
                     {
-                        XSangoUnit xu = u as XSangoUnit;
                         if (xu != this && Parent.intersectObject2(this, xu))
                         {
                             float toZAngle = MathVector.getDegree(0, u.Y - Y);
@@ -3126,9 +3123,9 @@ namespace XSangoCommon.Zone
                         isTogetherDead = mXSGLuaSkillData.isTogetherDead;
                     }
 
-                    if (owner != null && owner is XSangoUnit)
+                    if (owner is XSangoUnit ownerUnit)
                     {
-                        (summonUnit.Properties as XSangoUnitProperties).Summoner= owner as XSangoUnit;
+                        (summonUnit.Properties as XSangoUnitProperties).Summoner= ownerUnit;
                     }
                     ++addedSummonCount;
                     if (addedSummonCount >= addSummonCount)
@@ -3528,9 +3525,9 @@ namespace XSangoCommon.Zone
         {
             // A skill in progress is cut off at once and hands over to the new state. Stun is
             // cleared before the state is changed directly.
-            if (CurrentState != null && CurrentState is InstanceUnit.StateSkill)
+            if (CurrentState is InstanceUnit.StateSkill skillState)
             {
-                (CurrentState as InstanceUnit.StateSkill).block(newState);
+                skillState.block(newState);
             }
             else
             {
@@ -3582,7 +3579,7 @@ namespace XSangoCommon.Zone
                 {
                     return false;
                 }
-                if (CurrentState is InstanceUnit.StateDamage && (CurrentState as InstanceUnit.StateDamage).IsInMoveSpeed)
+                if (CurrentState is InstanceUnit.StateDamage damageState && damageState.IsInMoveSpeed)
                     return false;
                 return true;
             }
