@@ -33,8 +33,7 @@ namespace XSangoCommon.Client
             this.Time = DateTime.Now;
             this.ResVersion = templates.ResourceVersion;
             // Records go to an in-memory stream until SetOut redirects them.
-            MemoryStream ms = new MemoryStream();
-            mStream = new OutputStream(ms, TemplateManager.MessageCodec);
+            mStream = new OutputStream(new MemoryStream(), TemplateManager.MessageCodec);
         }
 
         public int SceneID { get; private set; }

@@ -74,9 +74,7 @@ namespace XSangoCommon.Plugin
                 return XSangoVirtualUnit.UnitBattleStatus.eNone;
             }
 
-            int attackerHitRate = 0;
-
-            attackerHitRate = attacker.mMirrorProp.HitRate;
+            int attackerHitRate = attacker.mMirrorProp.HitRate;
 
             // The minimum hit rate from templates keeps very low accuracy from going under the
             // configured floor.
@@ -208,13 +206,10 @@ namespace XSangoCommon.Plugin
         /// <returns></returns>
         public int GetCriticalDamage(int damage, XSangoVirtualUnit attacker, XSangoVirtualUnit hitter, Formula.AttackSource source)
         {
-            int retu = 0;
-
             // Damage rates are in ten-thousandths. For example, 15000 + 2000 - 3000 = 14000 gives
             // 1.4x damage.
             int atkStrikeDamageRate = attacker.mMirrorProp.CricalStrikeDamageRate + attacker.mMirrorProp.CricalStrikeDamageAddRate;
-            int DefenseStrikeDamageReduceRate = hitter.mMirrorProp.CricalStrikeDamageReduceRate;
-            atkStrikeDamageRate -= DefenseStrikeDamageReduceRate;
+            atkStrikeDamageRate -= hitter.mMirrorProp.CricalStrikeDamageReduceRate;
             float critrate = atkStrikeDamageRate / (float)10000;
             // The multiplier is floored at 1, so reductions can never make a crit deal less than
             // normal damage.
@@ -222,9 +217,7 @@ namespace XSangoCommon.Plugin
             {
                 critrate = 1;
             }
-            retu = (int)(damage * critrate);
-
-            return retu;
+            return (int)(damage * critrate);
         }
         
         /// <summary>
@@ -238,8 +231,7 @@ namespace XSangoCommon.Plugin
             {
                 // A flat 80 MP per attack, plus any bonus, applied only when the unit is flagged
                 // to earn MP.
-                int retu = 80 + attacker.mMirrorProp.MPExtra;
-                return retu;
+                return 80 + attacker.mMirrorProp.MPExtra;
             }
             else
             {
@@ -262,9 +254,7 @@ namespace XSangoCommon.Plugin
             // MP scales with the share of max HP lost, at 20 MP per 4.5% of max HP. For example,
             // MaxHP 10000 and damage 900 give 20*900/450 = 40, so the total is 80.
             int rate = (int)((20 * damage) / (hitter.mUnit.MaxHP * 0.045f));
-            int retu = 40 + rate;
-
-            return retu;
+            return 40 + rate;
         }
 
         /// <summary>
@@ -276,8 +266,7 @@ namespace XSangoCommon.Plugin
         {
             if (attacker.mMirrorProp.IsLaunchSkillAwardMP)
             {
-                int retu = 300 + attacker.mMirrorProp.KillRewardMP;
-                return retu;
+                return 300 + attacker.mMirrorProp.KillRewardMP;
             }
             else
             {
@@ -368,7 +357,6 @@ namespace XSangoCommon.Plugin
         /// <returns></returns>
         public bool IsMissDebuff(XSangoVirtualUnit attacker, XSangoVirtualUnit hitter, Formula.AttackSource source)
         {
-            bool retu = false;
             int openLv = 0;//暂时技能没开放等级
             openLv = attacker.mMirrorProp.GetSkillOpenLv(source);
             //20等级以下的技能强制设置开放等级unLv
@@ -409,7 +397,7 @@ namespace XSangoCommon.Plugin
                 }
             }
 
-            return retu;
+            return false;
         }
 
         public bool IsRateMissDebuff(XSangoVirtualUnit attacker, XSangoVirtualUnit hitter, Formula.AttackSource source, int missBuffRate)

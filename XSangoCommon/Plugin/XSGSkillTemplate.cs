@@ -102,11 +102,7 @@ namespace XSangoCommon.Plugin
 
             // Normal attacks deal 75% of physical damage, e.g. 200 physical damage gives 150,
             // truncated toward zero.
-            int damage = (int)(hitter.GetPhyDamage(attacker.mMirrorProp.PhysicsAttack, attacker, hitter) * 0.75f);
-           
-               
-            
-            return damage;
+            return (int)(hitter.GetPhyDamage(attacker.mMirrorProp.PhysicsAttack, attacker, hitter) * 0.75f);
         }
     }
 }

@@ -131,14 +131,11 @@ namespace XSangoCommon.Plugin
 
         public static UnitInfo GetUnitInfoByID(int id)
         {
-            UnitInfo ret = null;
-            ret = XSGFormulaHelper.DataRoot.Templates.getUnit(id);
+            UnitInfo ret = XSGFormulaHelper.DataRoot.Templates.getUnit(id);
 
             // Returns a clone so callers can modify it without changing the shared template;
             // throws if the id is unknown.
-            ret = ret.Clone() as UnitInfo;
-
-            return ret;
+            return ret.Clone() as UnitInfo;
         }
 
         /// <summary>

@@ -125,8 +125,7 @@ namespace XSangoCommon.Plugin
         public override bool TryLaunchSkill(InstanceUnit unit, InstanceUnit.SkillState skill)
         {
 			XSangoUnitProperties prop = unit.info.Properties as XSangoUnitProperties;
-			SkillTemplate tpl = skill.Data;
-			return prop.Virtual.TryLaunchSkill(tpl);
+			return prop.Virtual.TryLaunchSkill(skill.Data);
 		}
 
 

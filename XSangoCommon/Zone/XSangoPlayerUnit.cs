@@ -136,7 +136,7 @@ namespace XSangoCommon.Zone
                         // failure or an exception.
                         return SetUnLock(false);
                     }
-                    object result = mlua.GetFunction("OAST_" + skillID).Call(this, new PlayerStateGuard(this));
+                    mlua.GetFunction("OAST_" + skillID).Call(this, new PlayerStateGuard(this));
                     if (XSGLogger.LogEnable)
                     {
                         XSGLogger.GetInstance().Log("主公技能 = " + skillID + "触发");

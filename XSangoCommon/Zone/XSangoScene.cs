@@ -1044,7 +1044,7 @@ namespace XSangoCommon.Zone
             if (enemyAutoSelectElement)
             {
                 autoSelectNeedCount = 3 - enemySelectedElementList.Count;
-                autoSelectNeedCount = autoSelectNeedCount = Math.Min(autoSelectNeedCount, enemyElementList.Count);
+                autoSelectNeedCount = Math.Min(autoSelectNeedCount, enemyElementList.Count);
                 if (autoSelectNeedCount > 0)
                 {
                     enemyElementList.Sort(XSGElementItem.SortByID);

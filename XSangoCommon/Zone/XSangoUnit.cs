@@ -1986,7 +1986,7 @@ namespace XSangoCommon.Zone
                     {
                         XSGLogger.GetInstance().Log("技能释放回调 ATKCB_" + id + " 触发");
                     }
-                    var ret = lua.GetFunction("ATKCB_" + id.ToString()).Call(attacker, hitter, source, id);
+                    lua.GetFunction("ATKCB_" + id.ToString()).Call(attacker, hitter, source, id);
                 }
                 else
                 {
@@ -2594,7 +2594,6 @@ namespace XSangoCommon.Zone
         #region 技能发动检测工具 
         private bool CanLaunchSkill(SkillTemplate st, ref InstanceUnit target)
         {
-            bool flag = true;
             target = ScoffBuffCheck(currentSkill);
             if (target != null)
             {//是嘲讽目标，无法释放技能
@@ -2612,7 +2611,7 @@ namespace XSangoCommon.Zone
                         return false;
                 }
             }
-            return flag;
+            return true;
         }
 
 
@@ -2721,7 +2720,7 @@ namespace XSangoCommon.Zone
                     {
                         XSGLogger.GetInstance().Log("被动技能 id = " + templateID + "触发");
                     }
-                    object ret = lua.GetFunction("PST_" + templateID.ToString()).Call(mVirtual, templateID);
+                    lua.GetFunction("PST_" + templateID.ToString()).Call(mVirtual, templateID);
                 }
 
                 catch (Exception e)
@@ -2766,7 +2765,7 @@ namespace XSangoCommon.Zone
                     {
                         XSGLogger.GetInstance().Log("被动技能 id = " + templateID + "触发");
                     }
-                    object ret = lua.GetFunction("PSTA_" + templateID.ToString()).Call(mVirtual, templateID);
+                    lua.GetFunction("PSTA_" + templateID.ToString()).Call(mVirtual, templateID);
                 }
 
                 catch (Exception e)
@@ -2802,7 +2801,7 @@ namespace XSangoCommon.Zone
                     {
                         XSGLogger.GetInstance().Log("被动技能 id = " + templateID + "禁用");
                     }
-                    object ret = lua.GetFunction("PSTD_" + templateID.ToString()).Call(mVirtual, templateID);
+                    lua.GetFunction("PSTD_" + templateID.ToString()).Call(mVirtual, templateID);
                 }
 
                 catch (Exception e)
@@ -2839,11 +2838,11 @@ namespace XSangoCommon.Zone
                 }
                 if (args == null || args.Length == 0)
                 {
-                    object ret = lua.GetFunction(string.IsNullOrEmpty(funcName) ? ("CPST_" + id.ToString()) : funcName).Call(mVirtual, id);
+                    lua.GetFunction(string.IsNullOrEmpty(funcName) ? ("CPST_" + id.ToString()) : funcName).Call(mVirtual, id);
                 }
                 else
                 {
-                    object ret = lua.GetFunction(string.IsNullOrEmpty(funcName) ? ("CPST_" + id.ToString()) : funcName).Call(args);
+                    lua.GetFunction(string.IsNullOrEmpty(funcName) ? ("CPST_" + id.ToString()) : funcName).Call(args);
                 }
             }
 
@@ -2889,7 +2888,7 @@ namespace XSangoCommon.Zone
 
                         return;
                     }
-                    object ret = lua.GetFunction("OAST_" + id.ToString()).Call(this, stateGuard);
+                    lua.GetFunction("OAST_" + id.ToString()).Call(this, stateGuard);
                     if (XSGLogger.LogEnable)
                     {
                         XSGLogger.GetInstance().Log("释放技能id = " + id);
@@ -3330,8 +3329,7 @@ namespace XSangoCommon.Zone
                     {
                         clone.LifeTimeMS = lifeTime;
                     }
-                    var ret = AddBuff(clone, attacker.mUnit);
-                    return ret;
+                    return AddBuff(clone, attacker.mUnit);
                 }
             }
             catch (Exception e)
@@ -3376,10 +3374,7 @@ namespace XSangoCommon.Zone
                 {
                     clone.LifeTimeMS = lifeTime;
                 }
-                var ret = AddBuff(clone, attacker.mUnit);
-
-
-                return ret;
+                return AddBuff(clone, attacker.mUnit);
             }
 
             return false;
