@@ -46,13 +46,13 @@ namespace XSangoCommon.Plugin
             XSangoVirtualUnit.UnitBattleStatus battleStatus = XSGFormulaHelper.GetInstance().IsMissHit(attacker, hitter, source);
             if (battleStatus == XSangoVirtualUnit.UnitBattleStatus.eMiss)
             {
-                attacker.mUnit.QueueXSGTipsEvent("miss");
+                attacker.mUnit.QueueXSGTipsEvent(XSGEvent.EVENT_TIPS_MISS);
                 source.OutIsDamage = false;
                 return 0;
             }
             else if (battleStatus == XSangoVirtualUnit.UnitBattleStatus.eDodge)
             {
-                hitter.mUnit.QueueXSGTipsEvent("dodge");
+                hitter.mUnit.QueueXSGTipsEvent(XSGEvent.EVENT_TIPS_DODEG);
                 source.OutIsDamage = false;
                 return 0;
             }

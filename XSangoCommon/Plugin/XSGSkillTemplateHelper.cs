@@ -55,12 +55,12 @@ namespace XSangoCommon.Plugin
             {
                 case XSangoVirtualUnit.UnitBattleStatus.eABSORB:
                     {
-                        hitter.mUnit.QueueXSGTipsEvent("absorb");
+                        hitter.mUnit.QueueXSGTipsEvent(XSGEvent.EVENT_TIPS_ABSORB);
                         break;
                     }
                 case XSangoVirtualUnit.UnitBattleStatus.eImmunity:
                     {
-                        hitter.mUnit.QueueXSGTipsEvent("immunity");
+                        hitter.mUnit.QueueXSGTipsEvent(XSGEvent.EVENT_TIPS_IMMUNITY);
                         break;
                     }
                 case XSangoVirtualUnit.UnitBattleStatus.eHitAble:

@@ -191,30 +191,30 @@ namespace XSangoCommon.Plugin
 
         public bool IsMASK_Hit
         {
-            get { return mask.Get(0); }
+            get { return mask.Get((int)HPChange.Hit); }
         }
         public bool IsMASK_Absorb
         {
-            get { return mask.Get(1); }
+            get { return mask.Get((int)HPChange.Absorb); }
         }
 
         public bool IsMASK_Rebound
         {
-            get { return mask.Get(2); }
+            get { return mask.Get((int)HPChange.Rebound); }
         }
 
         public bool IsMASK_Lock
         {
-            get { return mask.Get(3); }
+            get { return mask.Get((int)HPChange.Lock); }
         }
 
         public bool IsMASK_Modify
         {
-            get { return mask.Get(4); }
+            get { return mask.Get((int)HPChange.Modify); }
         }
         public bool IsMASK_Set
         {
-            get { return mask.Get(5); }
+            get { return mask.Get((int)HPChange.Set); }
         }
 
 
@@ -385,34 +385,34 @@ namespace XSangoCommon.Plugin
 
         public bool IsMASK_Attack
         {
-            get { return mask.Get(0); }
+            get { return mask.Get((int)MPChange.Attack); }
         }
         public bool IsMASK_Hit
         {
-            get { return mask.Get(1); }
+            get { return mask.Get((int)MPChange.Hit); }
         }
 
         public bool IsMASK_Steal
         {
-            get { return mask.Get(2); }
+            get { return mask.Get((int)MPChange.Steal); }
         }
 
         public bool IsMASK_KillReward
         {
-            get { return mask.Get(3); }
+            get { return mask.Get((int)MPChange.KillReward); }
         }
 
         public bool IsMASK_Recover
         {
-            get { return mask.Get(4); }
+            get { return mask.Get((int)MPChange.Recover); }
         }
         public bool IsMASK_Skill
         {
-            get { return mask.Get(5); }
+            get { return mask.Get((int)MPChange.Skill); }
         }
         public bool IsMASK_Set
         {
-            get { return mask.Get(6); }
+            get { return mask.Get((int)MPChange.Set); }
         }
 
 

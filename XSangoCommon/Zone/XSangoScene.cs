@@ -151,7 +151,7 @@ namespace XSangoCommon.Zone
 		/// </summary>
 		private float[] RescueY = new float[]
 		{
-		    -3.6f, -1.8f, 1.8f, 3.6f
+		    -2 * RESCUE_DY, -RESCUE_DY, RESCUE_DY, 2 * RESCUE_DY
 		};
 
 
@@ -185,11 +185,11 @@ namespace XSangoCommon.Zone
 			{
 				// Reinforcements enter on their own side, half a unit inside the safe line, so
 				// CheckSceneBounds does not clamp them on the first tick.
-				pos.X = InsideLeftX + 0.5f;
+				pos.X = InsideLeftX + RESCUE_OFFSET_X;
 			}
 			else 
 			{
-				pos.X = InsideRightX - 0.5f;
+				pos.X = InsideRightX - RESCUE_OFFSET_X;
 			}
 			pos.Y = battleCenter.Y + RescueY[index %4];
 			return pos;
@@ -200,10 +200,10 @@ namespace XSangoCommon.Zone
 			Vector2 pos = new Vector2(0, 0);
 			if (force == 0) {
 				// Lurking reinforcements appear on the opposite side, behind the enemy line.
-				pos.X = InsideRightX - 0.5f;
+				pos.X = InsideRightX - RESCUE_OFFSET_X;
 			}
 			else {
-				pos.X = InsideLeftX + 0.5f;
+				pos.X = InsideLeftX + RESCUE_OFFSET_X;
 			}
 			pos.Y = battleCenter.Y + RescueY[index % 4];
 			return pos;

@@ -1549,14 +1549,14 @@ namespace XSangoCommon.Zone
         private void SendValidateSkillInfo(List<SkillLevelData> skillInfo)
         {
             XSGValidateSkill evt = new XSGValidateSkill();
-            evt.mask.Set(0, true);
+            evt.mask.Set((int)XSGValidateSkill.Skill.Init, true);
             evt.skillInfo = skillInfo;
             queueEvent(evt);
         }
         private void SendValidateSkillActiveQueue(List<int> skillActiveList, List<int> skillQueueList)
         {
             XSGValidateSkill evt = new XSGValidateSkill();
-            evt.mask.Set(1, true);
+            evt.mask.Set((int)XSGValidateSkill.Skill.ActiveQueue, true);
             evt.skillActiveList = skillActiveList;
             evt.skillQueueList = skillQueueList;
             queueEvent(evt);
