@@ -105,7 +105,7 @@ public class LocalBattle
         replay.SetOut(replayOut);
         XSGValidateRecorder validate = new XSGValidateRecorder(dataRoot.Templates, SCENE_ID, "validate");
         validate.SetOut(validateOut);
-        Battle.SetRecoder(replay, validate);
+        Battle.SetRecorder(replay, validate);
         Scene = Battle.Zone as XSangoScene;
         Scene.InitData(new Vector2(15, 10));
         // Nobody picks element orbs by hand in a local battle.

@@ -101,7 +101,7 @@ namespace XSangoCommon.Client
         /// Either recorder may be null. Calling this again replaces both, so omitted arguments
         /// detach that recorder.
         /// </summary>
-        public void SetRecoder(XSGReplayRecorder replayRecorder = null, XSGValidateRecorder validateRecorder= null)
+        public void SetRecorder(XSGReplayRecorder replayRecorder = null, XSGValidateRecorder validateRecorder= null)
         {
             this.mReplayRecorder = replayRecorder;
             this.mValidateRecorder = validateRecorder;

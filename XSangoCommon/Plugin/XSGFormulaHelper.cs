@@ -13,7 +13,7 @@ namespace XSangoCommon.Plugin
     public class XSGFormulaHelper
     {
         private Random random;
-        private static XSGFormulaHelper mInstatnce = null;
+        private static XSGFormulaHelper mInstance = null;
         private static Dictionary<int, int> buffHitRate = new Dictionary<int, int>();
         /// <summary>
         /// -1 marks the cap as not yet loaded; it is read once from skill templates and then
@@ -41,7 +41,7 @@ namespace XSangoCommon.Plugin
         private XSGFormulaHelper()
         {
             random = new Random();
-            mInstatnce = this;
+            mInstance = this;
         }
 
         /// <summary>
@@ -51,11 +51,11 @@ namespace XSangoCommon.Plugin
         public static XSGFormulaHelper GetInstance()
         {
             // Lazy creation without locking; use from a single thread.
-            if (mInstatnce == null)
+            if (mInstance == null)
             {
                 new XSGFormulaHelper();
             }
-            return mInstatnce;
+            return mInstance;
         }
 
         /// <summary>
@@ -225,7 +225,7 @@ namespace XSangoCommon.Plugin
         /// </summary>
         /// <param name="attacker"></param>
         /// <returns></returns>
-        public int GetUnitAttckAddMP(XSangoVirtualUnit attacker)
+        public int GetUnitAttackAddMP(XSangoVirtualUnit attacker)
         {
             if (attacker.mMirrorProp.IsLaunchSkillAwardMP)
             {

@@ -77,7 +77,7 @@ namespace XSangoCommon.Plugin
 
             // Life steal is based on the attacker's physics attack, not on the damage actually
             // dealt.
-            XSGSkillTemplateHelper.AttckAbsorbHPCheck(source, attacker, attacker.mMirrorProp.PhysicsAttack);
+            XSGSkillTemplateHelper.AttackAbsorbHPCheck(source, attacker, attacker.mMirrorProp.PhysicsAttack);
             //计算铁处女的反弹伤害
             XSGFormulaHelper.GetInstance().CalIronMaidenDamage(damage, attacker, hitter,  source);
             // Mana steal runs after buff adjustment but before the HP lock, so it sees the

@@ -78,7 +78,7 @@ namespace XSangoCommon.Plugin
             }
         }
 
-        public static void AttckAbsorbHPCheck( AttackSource source, XSangoVirtualUnit attacker,  int damage)
+        public static void AttackAbsorbHPCheck( AttackSource source, XSangoVirtualUnit attacker,  int damage)
         {
             // AbsorbHP is in ten-thousandths, e.g. 1500 with damage 400 heals 400 * 0.15 = 60 HP.
             int AbsorbHP = attacker.mMirrorProp.AbsorbHP;//万分比
@@ -94,8 +94,8 @@ namespace XSangoCommon.Plugin
             {
                 return;
             }
-            float abosb = (float)AbsorbHP / (float)10000;
-            int deltaHP = (int)(damage * abosb);
+            float absorbRate = (float)AbsorbHP / (float)10000;
+            int deltaHP = (int)(damage * absorbRate);
             // Truncation can make small heals zero, in which case no HP change or event is sent.
             if (deltaHP > 0)
             {

@@ -42,14 +42,14 @@ namespace XSangoCommon.Plugin
 		/// </summary>
 		/// <param name="attacker"></param>
 		/// <param name="source"></param>
-		/// <param name="targget"></param>
+		/// <param name="target"></param>
 		/// <returns></returns>
-        public override int OnHit(InstanceUnit attacker, AttackSource source, InstanceUnit targget)
+        public override int OnHit(InstanceUnit attacker, AttackSource source, InstanceUnit target)
         {
 			// The scene-over check below reads the attacker's scene, so the attacker must carry
 			// XSangoUnitProperties too.
 			XSangoUnitProperties attacker_prop = attacker.info.Properties as XSangoUnitProperties;
-			XSangoUnitProperties targget_prop = targget.info.Properties as XSangoUnitProperties;
+			XSangoUnitProperties target_prop = target.info.Properties as XSangoUnitProperties;
 
 			//游戏结束时，直接返回0，优化战报报错
 			if (attacker_prop.Virtual.XSGScene.IsOver)
@@ -59,25 +59,25 @@ namespace XSangoCommon.Plugin
 				return 0;
 			}
 
-			return targget_prop.Virtual.OnHit(attacker_prop.Virtual, source);
+			return target_prop.Virtual.OnHit(attacker_prop.Virtual, source);
         }
 
 		/// <summary>
 		/// 单位即将死亡时引发
 		/// </summary>
-		/// <param name="targget"></param>
+		/// <param name="target"></param>
 		/// <param name="killer"></param>
-        public override void OnUnitDead(InstanceUnit targget, InstanceUnit killer)
+        public override void OnUnitDead(InstanceUnit target, InstanceUnit killer)
         {
-			XSangoUnitProperties targget_prop = targget.info.Properties as XSangoUnitProperties;
+			XSangoUnitProperties target_prop = target.info.Properties as XSangoUnitProperties;
 			//如果是召唤兽，或者需要重生，直接返回
-			if(targget_prop.Virtual.mUnit.isSummon || targget_prop.Virtual.mInfo.RebirthTimeMS > 0)
+			if(target_prop.Virtual.mUnit.isSummon || target_prop.Virtual.mInfo.RebirthTimeMS > 0)
             {
 				// Summons and units with a rebirth time skip the unit's death handling entirely.
 				return;
             }
 
-			targget_prop.Virtual.OnUnitDead(killer);
+			target_prop.Virtual.OnUnitDead(killer);
 		}
 
 		/// <summary>

@@ -58,7 +58,7 @@ namespace XSangoCommon.Zone
             switch( type)
             {
                 case CompareType.eClosest :
-                    CompareFunction = CompareclosestUnit;
+                    CompareFunction = CompareClosestUnit;
                     break;
                 case  CompareType.eFarest :
                     CompareFunction = CompareFarestUnit;
@@ -95,7 +95,7 @@ namespace XSangoCommon.Zone
         /// <summary>
         /// Ascending distance: a unit 3 away sorts before one 8 away (3 - 8 = -5 gives -1).
         /// </summary>
-        private int CompareclosestUnit(XSangoUnit x, XSangoUnit y)
+        private int CompareClosestUnit(XSangoUnit x, XSangoUnit y)
         {
             float x_dis = MathVector.getDistance(x.X, x.Y, mMainUnit.X,	mMainUnit.Y);
             float y_dis = MathVector.getDistance(y.X, y.Y,mMainUnit.X, mMainUnit.Y);

@@ -28,7 +28,7 @@ namespace XSangoCommon.Zone
         /// </summary>
         XSGHateSystemHelper mSortHelper = null;
 
-        bool mIsMater = false;
+        bool mIsMaster = false;
          
 
         public XSangoHateSystem(InstanceUnit u)
@@ -39,7 +39,7 @@ namespace XSangoCommon.Zone
             {
                 if (xu is XSangoPlayerUnit)
                 {
-                    mIsMater = true;
+                    mIsMaster = true;
                 }
                 mSortHelper = new XSGHateSystemHelper(xu);
             }
@@ -245,7 +245,7 @@ namespace XSangoCommon.Zone
             {
                 XSangoUnit xobject = this.Owner as XSangoUnit;
                 List<XSangoUnit> exceptmelist = new List<XSangoUnit>(allianceUnitList);
-                if (!hasNOCONTROLBuff() && !mIsMater)
+                if (!hasNOCONTROLBuff() && !mIsMaster)
                 {
                     exceptmelist.Add(xobject);
                 }
@@ -327,7 +327,7 @@ namespace XSangoCommon.Zone
             {
                 XSangoUnit newOwner = this.Owner as XSangoUnit;
                 List<XSangoUnit> exceptmelist = new List<XSangoUnit>(allianceUnitList);
-                if (!hasNOCONTROLBuff() && !mIsMater)
+                if (!hasNOCONTROLBuff() && !mIsMaster)
                 {
                     exceptmelist.Add(newOwner);
                 }
@@ -358,7 +358,7 @@ namespace XSangoCommon.Zone
             {
                 XSangoUnit owner = this.Owner as XSangoUnit;
                 aimList = new List<XSangoUnit>(allianceUnitList);
-                if (!hasNOCONTROLBuff() && !mIsMater)
+                if (!hasNOCONTROLBuff() && !mIsMaster)
                 {
                     aimList.Add(owner);
                 }
@@ -404,7 +404,7 @@ namespace XSangoCommon.Zone
             {
                 XSangoUnit owner = this.Owner as XSangoUnit;
                 aimList = new List<XSangoUnit>(allianceUnitList);
-                if (!hasNOCONTROLBuff() && !mIsMater)
+                if (!hasNOCONTROLBuff() && !mIsMaster)
                 {
                     aimList.Add(owner);
                 }
@@ -432,7 +432,7 @@ namespace XSangoCommon.Zone
             {
                 XSangoUnit owner = this.Owner as XSangoUnit;
                 aimList = new List<XSangoUnit>(allianceUnitList);
-                if (!hasNOCONTROLBuff() && !mIsMater)
+                if (!hasNOCONTROLBuff() && !mIsMaster)
                 {
                     aimList.Add(owner);
                 }
@@ -465,7 +465,7 @@ namespace XSangoCommon.Zone
                 mSortHelper.SetSortType(XSGHateSystemHelper.CompareType.eCombatValue);
                 XSangoUnit owner = this.Owner as XSangoUnit;
                 aimList = new List<XSangoUnit>(allianceUnitList);
-                if (!hasNOCONTROLBuff() && !mIsMater)
+                if (!hasNOCONTROLBuff() && !mIsMaster)
                 {
                     aimList.Add(owner);
                 }
@@ -546,7 +546,7 @@ namespace XSangoCommon.Zone
                 mSortHelper.SetSortType(XSGHateSystemHelper.CompareType.ePOWER);
                 XSangoUnit owner = this.Owner as XSangoUnit;
                 aimList = new List<XSangoUnit>(allianceUnitList);
-                if (!hasNOCONTROLBuff() && !mIsMater)
+                if (!hasNOCONTROLBuff() && !mIsMaster)
                 {
                     aimList.Add(owner);
                 }
@@ -569,7 +569,7 @@ namespace XSangoCommon.Zone
             {
                 XSangoUnit owner = this.Owner as XSangoUnit;
                 aimList = new List<XSangoUnit>(allianceUnitList);
-                if (!hasNOCONTROLBuff() && !mIsMater)
+                if (!hasNOCONTROLBuff() && !mIsMaster)
                 {
                     aimList.Add(owner);
                 }

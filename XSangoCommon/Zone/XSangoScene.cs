@@ -48,9 +48,9 @@ namespace XSangoCommon.Zone
 		private Vector2 battleCenter = new Vector2(15, 10);
 
 		public float offsetX = 10f;     //英雄中心线距离天空之城中轴线的距离；
-		private float insideOffestX = 108f;    //0在中心线，加减距离
+		private float insideOffsetX = 108f;    //0在中心线，加减距离
 		public float insideOffsetY = 6f;         //0在中心线，上下移动距离
-		private float outsideOffestX = 110f;    //场景以外距离中心线移动
+		private float outsideOffsetX = 110f;    //场景以外距离中心线移动
 		private float maxBodyWidth = 2.4f;
 		private float sceneWidth = 18.4f;
 		private float borderOffsetX = 9.2f;    //场景开始移动时距离中心的距离
@@ -78,7 +78,7 @@ namespace XSangoCommon.Zone
 		{
 			get
 			{
-				return battleCenter.x - insideOffestX;
+				return battleCenter.x - insideOffsetX;
 			}
 		}
 
@@ -86,7 +86,7 @@ namespace XSangoCommon.Zone
 		{
 			get
 			{
-				return battleCenter.x + insideOffestX;
+				return battleCenter.x + insideOffsetX;
 			}
 		}
 
@@ -110,7 +110,7 @@ namespace XSangoCommon.Zone
 		{
 			get
 			{
-				return battleCenter.x - outsideOffestX;
+				return battleCenter.x - outsideOffsetX;
 			}
 		}
 
@@ -118,7 +118,7 @@ namespace XSangoCommon.Zone
 		{
 			get
 			{
-				return battleCenter.x + outsideOffestX;
+				return battleCenter.x + outsideOffsetX;
 			}
 		}
 
@@ -229,15 +229,15 @@ namespace XSangoCommon.Zone
             }
             
 			// Derived offsets below use the raw sceneWidth parameter, not the scaled field. With
-			// the defaults, borderOffsetX = 16.673246*1.203/2 ≈ 10.03, insideOffestX =
-			// (16.673246-2.4)/2 ≈ 7.14, and outsideOffestX ≈ 8.34+4.8 = 13.14.
+			// the defaults, borderOffsetX = 16.673246*1.203/2 ≈ 10.03, insideOffsetX =
+			// (16.673246-2.4)/2 ≈ 7.14, and outsideOffsetX ≈ 8.34+4.8 = 13.14.
 			this.maxBodyWidth = maxBodyWidth;  //此变量表示 英雄中心点到身体边缘的最大距离 单位为像素
             this.sceneWidth = sceneWidth * exchangeRate;
 
             borderOffsetX = this.sceneWidth / 2f;   //场景宽度 * 画布宽度像素比
-			insideOffestX = (sceneWidth - maxBodyWidth) / 2f; //安全线宽度
+			insideOffsetX = (sceneWidth - maxBodyWidth) / 2f; //安全线宽度
 
-			outsideOffestX = (sceneWidth / 2f) + 2 * maxBodyWidth; //两个身位
+			outsideOffsetX = (sceneWidth / 2f) + 2 * maxBodyWidth; //两个身位
         }
 
 
@@ -336,7 +336,7 @@ namespace XSangoCommon.Zone
 		//增加XSango单位
 		public XSangoUnit AddXSangoUnit(int templateID, int level, 
 			                            byte force, int index,
-			                            XSangoUnitProperties propoerties = null,
+			                            XSangoUnitProperties properties = null,
 			                            bool isRescue = false,
 			                            Vector2 targetPos = null)
 		{
@@ -349,9 +349,9 @@ namespace XSangoCommon.Zone
 			}
 			if (unit != null)
 			{
-                if (propoerties != null)
+                if (properties != null)
                 {
-					unit.Properties = propoerties;
+					unit.Properties = properties;
                 }
 
 				// Force 0 faces 0 rad (right) and force 1 faces PI (left), toward each other.
@@ -456,7 +456,7 @@ namespace XSangoCommon.Zone
 
 
 
-		public XSangoPlayerUnit AddMasterUnit(int templateID, XSangoUnitProperties propoerties, byte force = 0)
+		public XSangoPlayerUnit AddMasterUnit(int templateID, XSangoUnitProperties properties, byte force = 0)
 		{
 			UnitInfo info = Templates.getUnit(templateID)?.Clone() as UnitInfo;
             if (info == null && editorTemplates != null)
@@ -465,9 +465,9 @@ namespace XSangoCommon.Zone
             }
 			if (info != null)
 			{
-                if (propoerties != null)
+                if (properties != null)
                 {
-                    info.Properties = propoerties;
+                    info.Properties = properties;
                 }
 				// The master unit spawns at the centre at level 1. The cast returns null if the
 				// created unit is not an XSangoPlayerUnit.
@@ -910,8 +910,8 @@ namespace XSangoCommon.Zone
 			evt.aspectRatio = aspectRatio;
 			queueEvent(evt);
 		}
-        public bool CanOurFemalePassiveSKill = true;
-        public bool CanEnemyFemalePassiveSKill = true;
+        public bool CanOurFemalePassiveSkill = true;
+        public bool CanEnemyFemalePassiveSkill = true;
         public bool ourCanAddElement = false;
         public bool enemyCanAddElement = false;
 

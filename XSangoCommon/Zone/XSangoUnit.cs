@@ -503,7 +503,7 @@ namespace XSangoCommon.Zone
         }
 
         //超时时间
-        private int mBuilletTime = 0;
+        private int mBulletTime = 0;
         private long mStartTime = 0;
         private bool mBulletTimeEnable = false;
         #endregion
@@ -521,7 +521,7 @@ namespace XSangoCommon.Zone
         }
         private bool IsInBulletTime()
         {
-            return !base.IsDead && (mBuilletTime > 0);
+            return !base.IsDead && (mBulletTime > 0);
         }
 
         private void SetBulletTime(int time)
@@ -530,7 +530,7 @@ namespace XSangoCommon.Zone
             {
                 return;
             }
-            mBuilletTime = time;
+            mBulletTime = time;
 
             mStartTime = CUtils.CurrentTimeMS;
         }
@@ -870,9 +870,9 @@ namespace XSangoCommon.Zone
             else
             {
                 // Passives are triggered once, on the first guard stage after set-up.
-                if (!isRescueActivePaaive && XSGScene.IsInGuard)
+                if (!isRescueActivePassive && XSGScene.IsInGuard)
                 {
-                    isRescueActivePaaive = true;
+                    isRescueActivePassive = true;
                     PassiveSkillTrigger();
                 }
 
@@ -939,7 +939,7 @@ namespace XSangoCommon.Zone
 
             if (currentSkill != null && IsCurrentBigSkill)
             {
-                mBuilletTime = 0;
+                mBulletTime = 0;
                 mStartTime = 0;
             }
             getNextQueueSkill();
@@ -1254,7 +1254,7 @@ namespace XSangoCommon.Zone
                 {
                     // Only attacks that are not big skills give mana. Big skills spend it in
                     // LaunchBigSkillProcess.
-                    int mp = XSGFormulaHelper.GetInstance().GetUnitAttckAddMP(xunit.GetVirtual());
+                    int mp = XSGFormulaHelper.GetInstance().GetUnitAttackAddMP(xunit.GetVirtual());
                     if (mp != 0)
                     {
                         xunit.mp += mp;
@@ -1526,24 +1526,24 @@ namespace XSangoCommon.Zone
             }
         }
 
-        public void SendValidateUniquePropertyEvent(XSGValidatePropertyEvent.BaseProperty maskIndex, int changgeValue)
+        public void SendValidateUniquePropertyEvent(XSGValidatePropertyEvent.BaseProperty maskIndex, int changeValue)
         {
             maskProperty.Set((int)maskIndex, true);
 
             XSGValidatePropertyEvent evt = new XSGValidatePropertyEvent();
-            evt.SetMaskValue(maskIndex, changgeValue);
+            evt.SetMaskValue(maskIndex, changeValue);
             queueEvent(evt);
         }
-        public void SendValidateUniqueHPChangeEvent(XSGValidateHPEvent.HPChange maskIndex, int changgeValue)
+        public void SendValidateUniqueHPChangeEvent(XSGValidateHPEvent.HPChange maskIndex, int changeValue)
         {
             XSGValidateHPEvent evt = new XSGValidateHPEvent();
-            evt.SetMaskValue(maskIndex, changgeValue);
+            evt.SetMaskValue(maskIndex, changeValue);
             queueEvent(evt);
         }
-        public void SendValidateUniqueMPChangeEvent(XSGValidateMPEvent.MPChange maskIndex, int changgeValue)
+        public void SendValidateUniqueMPChangeEvent(XSGValidateMPEvent.MPChange maskIndex, int changeValue)
         {
             XSGValidateMPEvent evt = new XSGValidateMPEvent();
-            evt.SetMaskValue(maskIndex, changgeValue);
+            evt.SetMaskValue(maskIndex, changeValue);
             queueEvent(evt);
         }
         private void SendValidateSkillInfo(List<SkillLevelData> skillInfo)
@@ -2158,12 +2158,12 @@ namespace XSangoCommon.Zone
         {
             if (!IsPaused)
             {
-                if (mBuilletTime > 0)
+                if (mBulletTime > 0)
                 {
                     long now = CUtils.CurrentTimeMS;
                     // Bullet time runs on wall clock milliseconds, not on the zone update
                     // interval, so it ends on real time whatever the frame rate.
-                    mBuilletTime -= (int)(now - mStartTime);
+                    mBulletTime -= (int)(now - mStartTime);
                     mStartTime = now;
                 }
                 mTimeTasks.Update(Parent.UpdateIntervalMS);
@@ -2646,11 +2646,11 @@ namespace XSangoCommon.Zone
         {
             if (Force == 0)
             {
-                XSGScene.CanEnemyFemalePassiveSKill = false;
+                XSGScene.CanEnemyFemalePassiveSkill = false;
             }
             else
             {
-                XSGScene.CanOurFemalePassiveSKill = false;
+                XSGScene.CanOurFemalePassiveSkill = false;
             }
         }
         /// <summary>
@@ -2660,11 +2660,11 @@ namespace XSangoCommon.Zone
         {
             if (Force == 0)
             {
-                XSGScene.CanEnemyFemalePassiveSKill = true;
+                XSGScene.CanEnemyFemalePassiveSkill = true;
             }
             else
             {
-                XSGScene.CanOurFemalePassiveSKill = true;
+                XSGScene.CanOurFemalePassiveSkill = true;
             }
         }
 
@@ -2678,11 +2678,11 @@ namespace XSangoCommon.Zone
             {
                 if (Force == 0)
                 {
-                    return XSGScene.CanOurFemalePassiveSKill;
+                    return XSGScene.CanOurFemalePassiveSkill;
                 }
                 else
                 {
-                    return XSGScene.CanEnemyFemalePassiveSKill;
+                    return XSGScene.CanEnemyFemalePassiveSkill;
                 }
             }
             // Outside the guard stage, female passives are always allowed.
@@ -2690,14 +2690,14 @@ namespace XSangoCommon.Zone
         }
 
         #region 杂项系统协同
-        private bool isRescueActivePaaive = false;
+        private bool isRescueActivePassive = false;
         protected virtual void PassiveSkillTrigger()
         {
             if (!XSGTestHelper.GetInstance().UseLuaFunction)
             {
                 return;
             }
-            isRescueActivePaaive = true;
+            isRescueActivePassive = true;
             if (passiveSkillList == null || passiveSkillList.Count == 0)
             {
                 return;
@@ -2733,13 +2733,13 @@ namespace XSangoCommon.Zone
         }
 
 
-        private bool isDeavtivePassiveSkill = false;
+        private bool isDeactivePassiveSkill = false;
         public void ActivePassiveSkill()
         {
             // Only undoes an earlier DeactivePassiveSkill. Calling it at any other time does
             // nothing.
-            if (!isDeavtivePassiveSkill) return;
-            isDeavtivePassiveSkill = false;
+            if (!isDeactivePassiveSkill) return;
+            isDeactivePassiveSkill = false;
 
             if (!XSGTestHelper.GetInstance().UseLuaFunction)
             {
@@ -2784,7 +2784,7 @@ namespace XSangoCommon.Zone
             {
                 return;
             }
-            isDeavtivePassiveSkill = true;
+            isDeactivePassiveSkill = true;
             int size = passiveSkillList.Count;
             int templateID = 0;
             for (int i = 0; i < size; ++i)
