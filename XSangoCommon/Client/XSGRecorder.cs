@@ -57,15 +57,15 @@ namespace XSangoCommon.Client
         {
             // While paused, neither the header nor events are written.
             if (isPause) return;
-            RecorderHeader();
-            DoRecorder(evt, passTimeMS);
+            RecordHeader();
+            DoRecord(evt, passTimeMS);
         }
 
         /// <summary>
         /// The header is written lazily, before the first recorded event. Its Version comes from
         /// the logic version in the config.
         /// </summary>
-        protected void RecorderHeader()
+        protected void RecordHeader()
         {
             if (!isRecordHeader)
             {
@@ -81,7 +81,7 @@ namespace XSangoCommon.Client
                 
             }
         }
-        protected virtual void DoRecorder(Event evt, long passTimeMS)
+        protected virtual void DoRecord(Event evt, long passTimeMS)
         {
                 BattleRecordData.EventLog log = new BattleRecordData.EventLog();
                 log.PassTimeMS = passTimeMS;

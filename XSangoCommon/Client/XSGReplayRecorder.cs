@@ -22,7 +22,7 @@ namespace XSangoCommon.Client
 
         }
 
-        protected override void DoRecorder(Event evt, long passTimeMS)
+        protected override void DoRecord(Event evt, long passTimeMS)
         {
             if (IsMaskEvent(evt))
             {

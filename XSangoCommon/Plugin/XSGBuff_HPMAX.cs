@@ -25,10 +25,10 @@ namespace XSangoCommon.Plugin
             // floor(2000 * 0.15) = 300.
             if (mProp.IsPercent)
             {
-                float x = mProp.EffectValue / 10000.0F;
+                float rate = mProp.EffectValue / 10000.0F;
                 // The percentage is taken from base mProp.HPMax, not the mirrored value, so other
                 // HP buffs do not compound.
-                finalEffect = (int)Math.Floor(unitVirtual.mProp.HPMax * x);
+                finalEffect = (int)Math.Floor(unitVirtual.mProp.HPMax * rate);
             }
             else
             {

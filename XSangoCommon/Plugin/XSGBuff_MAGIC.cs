@@ -25,8 +25,8 @@ namespace XSangoCommon.Plugin
             {
                 // Percent values are in ten-thousandths: EffectValue 2000 on base MagicAttack 350
                 // gives floor(350 * 0.2) = 70.
-                float x = mProp.EffectValue / 10000.0F;
-                finalEffect = (int)Math.Floor(unitVirtual.mProp.MagicAttack * x);
+                float rate = mProp.EffectValue / 10000.0F;
+                finalEffect = (int)Math.Floor(unitVirtual.mProp.MagicAttack * rate);
             }
             else
             {

@@ -17,14 +17,14 @@ namespace XSangoCommon.Plugin
         {
             // Reads the current mirrored rate and passes the new total to ChangeMoveSpeedRate,
             // which applies it.
-            int moveSpeed = unitVirtual.mMirrorProp.MoveSpeedRate; 
+            int moveSpeedRate = unitVirtual.mMirrorProp.MoveSpeedRate; 
             
             // Additive: a rate of 10000 with EffectValue -3000 becomes 7000, and end adds the 3000
             // back.
-            moveSpeed += mProp.EffectValue; 
+            moveSpeedRate += mProp.EffectValue; 
             unitVirtual.mUnit.SendValidateUniquePropertyEvent(
                       XSGValidatePropertyEvent.BaseProperty.MoveSpeedRate, mProp.EffectValue);
-            unitVirtual.ChangeMoveSpeedRate(moveSpeed);
+            unitVirtual.ChangeMoveSpeedRate(moveSpeedRate);
 
             if (XSGLogger.LogEnable)
             {
@@ -37,12 +37,12 @@ namespace XSangoCommon.Plugin
         public override void OnBuffEnd(XSangoVirtualUnit unitVirtual)
         {
             
-            int moveSpeed = unitVirtual.mMirrorProp.MoveSpeedRate;
+            int moveSpeedRate = unitVirtual.mMirrorProp.MoveSpeedRate;
 
-            moveSpeed -= mProp.EffectValue;
+            moveSpeedRate -= mProp.EffectValue;
             unitVirtual.mUnit.SendValidateUniquePropertyEvent(
                       XSGValidatePropertyEvent.BaseProperty.MoveSpeedRate, -mProp.EffectValue);
-            unitVirtual.ChangeMoveSpeedRate(moveSpeed);
+            unitVirtual.ChangeMoveSpeedRate(moveSpeedRate);
             if (XSGLogger.LogEnable)
             {
                 XSGLogger.GetInstance().Log(unitVirtual.mInfo.Name + "buffend 被攻击者移动速度改变 = " + mProp.EffectValue + "移动速度 = "

@@ -18,9 +18,9 @@ namespace XSangoCommon.Plugin
         /// Amounts removed at begin, kept so end restores exactly them and not a value recomputed
         /// from changed stats.
         /// </summary>
-        private int pa = 0;
+        private int physicsAttackCut = 0;
 
-        private int ma = 0;
+        private int magicAttackCut = 0;
 
         public XSGBuff_SCOFF()
             : base()
@@ -30,17 +30,17 @@ namespace XSangoCommon.Plugin
         public override void OnBuffBegin(XSangoVirtualUnit unitVirtual, XSangoVirtualUnit sender)
         {
             //计算buff作用时减去的属性
-            pa = (int)(unitVirtual.mProp.PhysicsAttack * (mProp.EffectValue / 10000.0f));
+            physicsAttackCut = (int)(unitVirtual.mProp.PhysicsAttack * (mProp.EffectValue / 10000.0f));
             // Same 10000-equals-100% scale, truncated toward zero: 2500 with base magic attack 150
             // gives (int)37.5 = 37.
-            ma = (int)(unitVirtual.mProp.MagicAttack * (mProp.EffectValue / 10000.0f));
+            magicAttackCut = (int)(unitVirtual.mProp.MagicAttack * (mProp.EffectValue / 10000.0f));
 
-            unitVirtual.mMirrorProp.PhysicsAttack -= pa;
-            unitVirtual.mMirrorProp.MagicAttack -= ma;
-            unitVirtual.mUnit.SendValidateUniquePropertyEvent(XSGValidatePropertyEvent.BaseProperty.PhysicsAttack, -(pa));
-            unitVirtual.mUnit.SendValidateUniquePropertyEvent(XSGValidatePropertyEvent.BaseProperty.MagicAttack, -(ma));
+            unitVirtual.mMirrorProp.PhysicsAttack -= physicsAttackCut;
+            unitVirtual.mMirrorProp.MagicAttack -= magicAttackCut;
+            unitVirtual.mUnit.SendValidateUniquePropertyEvent(XSGValidatePropertyEvent.BaseProperty.PhysicsAttack, -(physicsAttackCut));
+            unitVirtual.mUnit.SendValidateUniquePropertyEvent(XSGValidatePropertyEvent.BaseProperty.MagicAttack, -(magicAttackCut));
             if (XSGLogger.LogEnable)
-                XSGLogger.GetInstance().Log("嘲讽buff开始： " + unitVirtual.mInfo.Name + " 单位武力下降= " + pa + " 智力下降 = " + ma);
+                XSGLogger.GetInstance().Log("嘲讽buff开始： " + unitVirtual.mInfo.Name + " 单位武力下降= " + physicsAttackCut + " 智力下降 = " + magicAttackCut);
 
             base.OnBuffBegin(unitVirtual,sender);
         }
@@ -48,14 +48,14 @@ namespace XSangoCommon.Plugin
         public override void OnBuffEnd(XSangoVirtualUnit unitVirtual)
         {
             // The end path does not call the base.
-            unitVirtual.mMirrorProp.PhysicsAttack += pa;
-            unitVirtual.mMirrorProp.MagicAttack += ma;
+            unitVirtual.mMirrorProp.PhysicsAttack += physicsAttackCut;
+            unitVirtual.mMirrorProp.MagicAttack += magicAttackCut;
 
-            unitVirtual.mUnit.SendValidateUniquePropertyEvent(XSGValidatePropertyEvent.BaseProperty.PhysicsAttack, pa);
-            unitVirtual.mUnit.SendValidateUniquePropertyEvent(XSGValidatePropertyEvent.BaseProperty.MagicAttack, ma);
+            unitVirtual.mUnit.SendValidateUniquePropertyEvent(XSGValidatePropertyEvent.BaseProperty.PhysicsAttack, physicsAttackCut);
+            unitVirtual.mUnit.SendValidateUniquePropertyEvent(XSGValidatePropertyEvent.BaseProperty.MagicAttack, magicAttackCut);
 
             if (XSGLogger.LogEnable)
-                XSGLogger.GetInstance().Log("嘲讽buff结束： " + unitVirtual.mInfo.Name + " 单位武力下降= " + pa + " 智力下降 = " + ma);
+                XSGLogger.GetInstance().Log("嘲讽buff结束： " + unitVirtual.mInfo.Name + " 单位武力下降= " + physicsAttackCut + " 智力下降 = " + magicAttackCut);
 
         }
 

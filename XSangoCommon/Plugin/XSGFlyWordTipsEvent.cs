@@ -37,13 +37,13 @@ namespace XSangoCommon.Plugin
         {
             base.ReadExternal(input);
             tips = input.GetUTF();
-            int type = input.GetS32();
+            int rawType = input.GetS32();
 
             // An unknown enum value from the stream is ignored and type keeps its default instead
             // of holding an undefined value.
-            if (Enum.IsDefined(typeof(XSGFlyWordType), type))
+            if (Enum.IsDefined(typeof(XSGFlyWordType), rawType))
             {
-                this.type = (XSGFlyWordType)type;
+                this.type = (XSGFlyWordType)rawType;
             }
         }
 

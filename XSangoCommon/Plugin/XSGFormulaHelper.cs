@@ -83,13 +83,13 @@ namespace XSangoCommon.Plugin
             // Roll in [0, 9999]. A roll above the hit rate misses; otherwise the same roll is
             // compared to dodge, so dodge only applies inside the hit range. With hit 9000 and
             // dodge 1500, rolls 0–1500 dodge and 9001–9999 miss.
-            int hitRate = random.Next(0, 10000);
+            int roll = random.Next(0, 10000);
 
-            if (hitRate > attackerHitRate)
+            if (roll > attackerHitRate)
             {
                 return XSangoVirtualUnit.UnitBattleStatus.eMiss;
             }
-            else if (hitRate <= hitter.mMirrorProp.DodgeRate)
+            else if (roll <= hitter.mMirrorProp.DodgeRate)
             {
                 return XSangoVirtualUnit.UnitBattleStatus.eDodge;
             }
@@ -180,10 +180,10 @@ namespace XSangoCommon.Plugin
             int critRate = critStrike + critStrikeRate - defenseCritStrike - defenseCritStrikeRate;
             //防被克制的玩家暴击概率上限
             critRate = Math.Min(critRate, MaxCritRateLimit);
-            int rate = random.Next(0, 10000);
+            int roll = random.Next(0, 10000);
             // A roll equal to critRate still counts as a crit, so critRate 0 keeps a 1-in-10000
             // chance.
-            if (rate > critRate)//概率漂移
+            if (roll > critRate)//概率漂移
             {
                 retu = false;
             }
@@ -301,20 +301,20 @@ namespace XSangoCommon.Plugin
 
             // Truncation drops small reflections. For example, damage 30 at 300 (3%) gives 0.9,
             // which becomes 0, so nothing is applied.
-            int mDamage = (int)(damage * rate);
-            if (mDamage<=0)
+            int reflectDamage = (int)(damage * rate);
+            if (reflectDamage<=0)
             {
                 return;
             }
 
             // The attacker is passed as its own damage source.
-            attacker.mUnit.ReduceHP(mDamage, attacker.mUnit);
+            attacker.mUnit.ReduceHP(reflectDamage, attacker.mUnit);
             hitter.mUnit.QueueXSGTipsEvent(XSGEvent.EVENT_TIPS_IRONMAIDENDAMAGE);
-            attacker.mUnit.SendValidateReflectHPEvent(mDamage, damage, hitter.mMirrorProp.ReboundPhyAtt);
-            attacker.mUnit.SendValidateUniqueHPChangeEvent(XSGValidateHPEvent.HPChange.Rebound, -mDamage);
+            attacker.mUnit.SendValidateReflectHPEvent(reflectDamage, damage, hitter.mMirrorProp.ReboundPhyAtt);
+            attacker.mUnit.SendValidateUniqueHPChangeEvent(XSGValidateHPEvent.HPChange.Rebound, -reflectDamage);
             if (XSGLogger.LogEnable)
             {
-                XSGLogger.GetInstance().Log(attacker.mInfo.Name + " 受单位 " + hitter.mInfo.Name + " 反伤效果影响扣血 = " + mDamage);
+                XSGLogger.GetInstance().Log(attacker.mInfo.Name + " 受单位 " + hitter.mInfo.Name + " 反伤效果影响扣血 = " + reflectDamage);
             }
         }
         #endregion
@@ -372,21 +372,21 @@ namespace XSangoCommon.Plugin
                 return false;
             }
 
-            int hitTemp = hitLv - skillLv;
+            int levelGap = hitLv - skillLv;
             // Gaps above 12 use the 12 entry, the lowest success rate.
-            if (hitTemp > 12)
+            if (levelGap > 12)
             {
-                hitTemp = 12;
+                levelGap = 12;
             }
 
             // If the table is empty or has no entry for the gap, the debuff is never resisted.
-            if (buffHitRate.ContainsKey(hitTemp))
+            if (buffHitRate.ContainsKey(levelGap))
             {
-                int overHitRate = buffHitRate[hitTemp];
-                int rate = random.Next(0, 10000);
+                int overHitRate = buffHitRate[levelGap];
+                int roll = random.Next(0, 10000);
                 // A roll above the threshold resists the debuff. For example, a gap of 3
                 // (threshold 8500) resists about 15% of the time.
-                if (rate > overHitRate)
+                if (roll > overHitRate)
                 {
                     hitter.mUnit.QueueXSGTipsEvent(XSGEvent.EVENT_TIPS_MISS);
                     return true;
@@ -416,10 +416,10 @@ namespace XSangoCommon.Plugin
         /// <summary>
         /// The roll is inclusive of max, giving max+1 possible outcomes.
         /// </summary>
-        private bool isHit(int min, int max)
+        private bool isHit(int threshold, int max)
         {
             int r = random.Next(max + 1);
-            return r <= min;
+            return r <= threshold;
         }
         #endregion
     }

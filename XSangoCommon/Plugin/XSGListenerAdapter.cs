@@ -235,12 +235,12 @@ namespace XSangoCommon.Plugin
 
         private void OnDeadHandler(InstanceUnit unit, InstanceUnit attacker)
         {
-            var xsguUnit = unit as XSangoUnit;
-            if (xsguUnit == null)
+            var deadUnit = unit as XSangoUnit;
+            if (deadUnit == null)
                 return;
             // The inverse of the death filter: only non-summon units with a rebirth timer start
             // this trigger.
-            if (xsguUnit.isSummon || xsguUnit.Info.RebirthTimeMS <= 0)
+            if (deadUnit.isSummon || deadUnit.Info.RebirthTimeMS <= 0)
                 return;
 
 

@@ -70,9 +70,9 @@ namespace XSangoCommon.Plugin
             
             // Buff evaluation returns [adjusted damage, battle status]; the status decides which
             // tip or hit-MP gain follows.
-            object[] CalEffect = hitter.CalBuffEffect(attacker, source, damage);
-            XSangoVirtualUnit.UnitBattleStatus attackStatus = (XSangoVirtualUnit.UnitBattleStatus)CalEffect[1];
-            damage = (int)CalEffect[0];
+            object[] buffEffect = hitter.CalBuffEffect(attacker, source, damage);
+            XSangoVirtualUnit.UnitBattleStatus attackStatus = (XSangoVirtualUnit.UnitBattleStatus)buffEffect[1];
+            damage = (int)buffEffect[0];
             
 
             // Life steal is based on the attacker's physics attack, not on the damage actually

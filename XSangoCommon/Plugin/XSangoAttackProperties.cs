@@ -80,11 +80,11 @@ namespace XSangoCommon.Plugin
 
             this.fromSkillID = input.GetS32();
             this.fromXSGSkillTemplateID = input.GetS32();
-            int eum = input.GetS32();
+            int propType = input.GetS32();
             // Undefined values are skipped rather than cast, so the type stays at its default.
-            if (Enum.IsDefined(typeof(XSangoAttackPropType), eum))
+            if (Enum.IsDefined(typeof(XSangoAttackPropType), propType))
             {
-                this.attackPropType = (XSangoAttackPropType)eum;
+                this.attackPropType = (XSangoAttackPropType)propType;
             }
             this.isDamage = input.GetBool();
             this.buffFunctionName = input.GetUTF();

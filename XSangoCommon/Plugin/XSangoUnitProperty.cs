@@ -291,10 +291,10 @@ namespace XSangoCommon.Plugin
         {
             // This is on the ten-thousandths scale: the default 15000 is 150%, and the summary's
             // 8000 is 80%.
-            get { return encCSDR_.Decryption(); }
-            set { encCSDR_.Encryption(value); }
+            get { return encCSDmgR.Decryption(); }
+            set { encCSDmgR.Encryption(value); }
         }
-        private Int32Encryption encCSDR_ = new Int32Encryption(15000);
+        private Int32Encryption encCSDmgR = new Int32Encryption(15000);
 
         /// <summary>
         /// 暴击伤害增加 万分比 默认0
@@ -439,13 +439,13 @@ namespace XSangoCommon.Plugin
         [Desc("释放技能之间间隔 毫秒数 默认2000", "技能属性")]
         public int LaunchSkillInterval
         {
-            get { return encASI.Decryption(); }
-            set { encASI.Encryption(value); }
+            get { return encLSI.Decryption(); }
+            set { encLSI.Encryption(value); }
         }
         /// <summary>
         /// The default 2000 ms is two seconds between skill launches.
         /// </summary>
-        private Int32Encryption encASI = new Int32Encryption(2000);
+        private Int32Encryption encLSI = new Int32Encryption(2000);
 
         /// <summary>
         /// 释放技能间隔加成 万分比
@@ -472,10 +472,10 @@ namespace XSangoCommon.Plugin
         [Desc("攻击者物理伤害增加或减少百分比（比如：造成的伤害降低50%），默认为100%", "扩展属性")]
         public int hurtPoro
         {
-            get { return encHP_.Decryption(); }
-            set { encHP_.Encryption(value); }
+            get { return encHurtPoro.Decryption(); }
+            set { encHurtPoro.Encryption(value); }
         }
-        private Int32Encryption encHP_ = new Int32Encryption(10000);
+        private Int32Encryption encHurtPoro = new Int32Encryption(10000);
         /// <summary>
         /// The default 0 on the ten-thousandths scale is 0%, as the Desc text says.
         /// </summary>
@@ -519,10 +519,10 @@ namespace XSangoCommon.Plugin
         [Desc("单位受终治疗效果增加或减少百分比（比如治疗效果降低50%），默认为100%", "扩展属性")]
         public int healPoro
         {
-            get { return encHP__.Decryption(); }
-            set { encHP__.Encryption(value); }
+            get { return encHealPoro.Decryption(); }
+            set { encHealPoro.Encryption(value); }
         }
-        private Int32Encryption encHP__ = new Int32Encryption(10000);
+        private Int32Encryption encHealPoro = new Int32Encryption(10000);
 
         [Desc("战斗力.", "扩展属性")]
         public int combatValue
@@ -551,10 +551,10 @@ namespace XSangoCommon.Plugin
         [Desc("最终伤害加成，对应于公会副本，默认为0", "扩展属性")]
         public int dmgPoro
         {
-            get { return encDP_.Decryption(); }
-            set { encDP_.Encryption(value); }
+            get { return encDmgPoro.Decryption(); }
+            set { encDmgPoro.Encryption(value); }
         }
-        private Int32Encryption encDP_ = new Int32Encryption(0);
+        private Int32Encryption encDmgPoro = new Int32Encryption(0);
 
         /// <summary>
         /// A short holds at most 32767, so on the ten-thousandths scale this tops out near 327%.
@@ -961,8 +961,8 @@ namespace XSangoCommon.Plugin
             // The as cast gives null when the attack's properties are not XSangoAttackProperties,
             // and reading fromSkillID then throws NullReferenceException. Callers must pass
             // attacks whose properties are XSangoAttackProperties.
-            int reason = (source.Attack.Properties as XSangoAttackProperties).fromSkillID;
-            return GetUnitSkillLv(reason);
+            int skillID = (source.Attack.Properties as XSangoAttackProperties).fromSkillID;
+            return GetUnitSkillLv(skillID);
         }
         /// <summary>
         /// Adds or overwrites only in the lookup map. SkillInfo is unchanged, so WriteExternal does
@@ -979,8 +979,8 @@ namespace XSangoCommon.Plugin
         {
             // Same precondition as GetSkillLv: the attack's properties must be
             // XSangoAttackProperties, or this throws NullReferenceException.
-            int reason = (source.Attack.Properties as XSangoAttackProperties).fromSkillID;
-            return GetSkillOpenLv(reason);
+            int skillID = (source.Attack.Properties as XSangoAttackProperties).fromSkillID;
+            return GetSkillOpenLv(skillID);
         }
         public int GetSkillOpenLv (int skillID)
         {

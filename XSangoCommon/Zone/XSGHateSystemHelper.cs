@@ -27,14 +27,14 @@ namespace XSangoCommon.Zone
         public delegate int OnCompare(XSangoUnit x, XSangoUnit y);
         private OnCompare CompareFunction;
         
-        private XSangoUnit mMainUnit = null;
+        private XSangoUnit mOwner = null;
         /// <summary>
         /// The owner is the reference point for distance comparisons, so it must stay non-null
         /// while distance sorting is in use.
         /// </summary>
         public XSGHateSystemHelper(XSangoUnit unit)
         {
-            mMainUnit = unit;
+            mOwner = unit;
             // Defaults to nearest-first until another sort type or custom comparer is set.
             SetSortType( CompareType.eClosest  );
 
@@ -42,7 +42,7 @@ namespace XSangoCommon.Zone
         
         public XSangoUnit GetOwner()
         {
-            return mMainUnit;
+            return mOwner;
         }
 
         public int Compare(XSangoUnit x, XSangoUnit y)
@@ -97,8 +97,8 @@ namespace XSangoCommon.Zone
         /// </summary>
         private int CompareClosestUnit(XSangoUnit x, XSangoUnit y)
         {
-            float x_dis = MathVector.getDistance(x.X, x.Y, mMainUnit.X,	mMainUnit.Y);
-            float y_dis = MathVector.getDistance(y.X, y.Y,mMainUnit.X, mMainUnit.Y);
+            float x_dis = MathVector.getDistance(x.X, x.Y, mOwner.X,	mOwner.Y);
+            float y_dis = MathVector.getDistance(y.X, y.Y,mOwner.X, mOwner.Y);
             float tmp = x_dis - y_dis;
             if (tmp < 0) return -1;
             else if (tmp > 0) return 1;
@@ -110,8 +110,8 @@ namespace XSangoCommon.Zone
         /// </summary>
         private int CompareFarestUnit(XSangoUnit x, XSangoUnit y)
         {
-            float x_dis = MathVector.getDistance(x.X, x.Y, mMainUnit.X, mMainUnit.Y);
-            float y_dis = MathVector.getDistance(y.X, y.Y, mMainUnit.X, mMainUnit.Y);
+            float x_dis = MathVector.getDistance(x.X, x.Y, mOwner.X, mOwner.Y);
+            float y_dis = MathVector.getDistance(y.X, y.Y, mOwner.X, mOwner.Y);
             float tmp = x_dis - y_dis;
             if (tmp < 0) return 1;
             else if (tmp > 0) return -1;

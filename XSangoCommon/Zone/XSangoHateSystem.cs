@@ -243,22 +243,22 @@ namespace XSangoCommon.Zone
             }
             else
             {
-                XSangoUnit xobject = this.Owner as XSangoUnit;
-                List<XSangoUnit> exceptmelist = new List<XSangoUnit>(allianceUnitList);
+                XSangoUnit owner = this.Owner as XSangoUnit;
+                List<XSangoUnit> aimList = new List<XSangoUnit>(allianceUnitList);
                 if (!hasNOCONTROLBuff() && !mIsMaster)
                 {
-                    exceptmelist.Add(xobject);
+                    aimList.Add(owner);
                 }
                 mSortHelper.SetSortType(XSGHateSystemHelper.CompareType.eWeakest);
-                exceptmelist.Sort(mSortHelper);
+                aimList.Sort(mSortHelper);
 
-                if (exceptmelist.Count > 0)
+                if (aimList.Count > 0)
                 {
                     if (XSGLogger.LogEnable)
                     {
-                        XSGLogger.GetInstance().Log("选择最虚弱单位： " + exceptmelist[0].GetVirtual().mInfo.Name);
+                        XSGLogger.GetInstance().Log("选择最虚弱单位： " + aimList[0].GetVirtual().mInfo.Name);
                     }
-                    return exceptmelist[0];
+                    return aimList[0];
                 }
 
             }
@@ -325,16 +325,16 @@ namespace XSangoCommon.Zone
             }
             else
             {
-                XSangoUnit newOwner = this.Owner as XSangoUnit;
-                List<XSangoUnit> exceptmelist = new List<XSangoUnit>(allianceUnitList);
+                XSangoUnit owner = this.Owner as XSangoUnit;
+                List<XSangoUnit> aimList = new List<XSangoUnit>(allianceUnitList);
                 if (!hasNOCONTROLBuff() && !mIsMaster)
                 {
-                    exceptmelist.Add(newOwner);
+                    aimList.Add(owner);
                 }
-                if (exceptmelist.Count > 0)
+                if (aimList.Count > 0)
                 {
-                    int n = Owner.RandomN.Next(0, exceptmelist.Count);
-                    return exceptmelist[n];
+                    int n = Owner.RandomN.Next(0, aimList.Count);
+                    return aimList[n];
                 }
             }
             return null;

@@ -342,16 +342,16 @@ namespace XSangoCommon.Zone
 		{
 			// An unknown templateID gives null. The clone keeps per-unit property changes off the
 			// shared template.
-			UnitInfo unit = Templates.getUnit(templateID)?.Clone() as UnitInfo;
-			if (unit == null && editorTemplates != null)
+			UnitInfo info = Templates.getUnit(templateID)?.Clone() as UnitInfo;
+			if (info == null && editorTemplates != null)
 			{
-				unit = Templates.getUnit(templateID);
+				info = Templates.getUnit(templateID);
 			}
-			if (unit != null)
+			if (info != null)
 			{
                 if (properties != null)
                 {
-					unit.Properties = properties;
+					info.Properties = properties;
                 }
 
 				// Force 0 faces 0 rad (right) and force 1 faces PI (left), toward each other.
@@ -360,7 +360,7 @@ namespace XSangoCommon.Zone
 				XSangoUnit xUnit;
 				if (isRescue)
 				{
-					XSangoUnitProperties p = unit.Properties as XSangoUnitProperties;
+					XSangoUnitProperties p = info.Properties as XSangoUnitProperties;
 					// ExtraData1 == 2 with a non-zero ExtraData2 marks a lurk reinforcement that
 					// spawns behind the enemy line.
 					if (p.ExtraData1 == 2 && p.ExtraData2 != 0)
@@ -376,7 +376,7 @@ namespace XSangoCommon.Zone
 				{
 					pos = GetFormatePosition(force, index);
 				}
-				xUnit = AddXSangoUnit(unit, "", force, level, pos.x, pos.y, direction);
+				xUnit = AddXSangoUnit(info, "", force, level, pos.x, pos.y, direction);
 
 				// The entry walk is only started in the WAIT phase. In other phases the unit stays
 				// where it spawned.
@@ -399,14 +399,14 @@ namespace XSangoCommon.Zone
 		{
 			// Starts at the force's own safe line and moves toward the furthest ally; force 0
 			// takes the largest X and force 1 the smallest.
-			float targetPos = 0;
+			float targetX = 0;
 			if (rescueUnit.Force == 0)
 			{
-				targetPos = InsideLeftX;
+				targetX = InsideLeftX;
 			}
 			else
 			{
-				targetPos = InsideRightX;
+				targetX = InsideRightX;
 			}
 			foreach (InstanceZoneObject zoneObject in allObjs())
 			{
@@ -414,16 +414,16 @@ namespace XSangoCommon.Zone
 				{
 					if (rescueUnit.Force == 0)
 					{
-						if (zoneObject.X > targetPos)
+						if (zoneObject.X > targetX)
 						{
-							targetPos = zoneObject.X;
+							targetX = zoneObject.X;
 						}
 					}
 					else
 					{
-						if (zoneObject.X < targetPos)
+						if (zoneObject.X < targetX)
 						{
-							targetPos = zoneObject.X;
+							targetX = zoneObject.X;
 						}
 					}
 				}
@@ -431,11 +431,11 @@ namespace XSangoCommon.Zone
 
 			// A target within 2 of the left safe line is pushed 4 inward, e.g. InsideLeftX+1
 			// becomes InsideLeftX+5. The shift only applies on the left edge.
-			if (targetPos < InsideLeftX + 2)
+			if (targetX < InsideLeftX + 2)
 			{
-				targetPos += 4;
+				targetX += 4;
 			}
-			return new Vector2(targetPos, rescueUnit.Y);
+			return new Vector2(targetX, rescueUnit.Y);
 		}
 
 

@@ -545,19 +545,19 @@ namespace XSangoCommon.Zone
 
             currentSkill = null;
             edgeOutSkill = null;
-            List<int> list1 = null;
+            List<int> skillIdList = null;
             launchSkillActive = new List<int>();
             // 是否变身
             if (string.IsNullOrEmpty(xSangoProp.LaunchSkillActive) || mIsMakeAvatar)
             {
                 // 从ME的list里读取出数据
-                list1 = ParseSkillsList(baseSkill, list);
+                skillIdList = ParseSkillsList(baseSkill, list);
                 if (mIsMakeAvatar)
                 {
                     // 找出熊技能
-                    for (int i = 0; i < list1.Count; ++i)
+                    for (int i = 0; i < skillIdList.Count; ++i)
                     {
-                        XSangoSkillProperties skillProperties = Templates.getSkill(list1[i]).Properties as XSangoSkillProperties;
+                        XSangoSkillProperties skillProperties = Templates.getSkill(skillIdList[i]).Properties as XSangoSkillProperties;
                         if (skillProperties.BearControlSkillID > 0)
                         {//是熊技能
                             // Avatar skills are kept only if the skill that controls them was in
@@ -566,7 +566,7 @@ namespace XSangoCommon.Zone
                             if (!launchSkillActiveInit.Contains(skillProperties.BearControlSkillID))//actList 没有这个技能
                             {
                                 //抹去
-                                list1.RemoveAt(i);
+                                skillIdList.RemoveAt(i);
                                 // Step back after RemoveAt so the element that moved into slot i
                                 // is not skipped.
                                 --i;
@@ -574,17 +574,17 @@ namespace XSangoCommon.Zone
                         }
                     }
                 }
-                launchSkillActive = list1;
+                launchSkillActive = skillIdList;
             }
             else
             {
                 string[] custom_list = xSangoProp.LaunchSkillActive.Split(',');
-                foreach (string halfSkill in custom_list)
+                foreach (string skillText in custom_list)
                 {
                     int id = 0;
                     // Parsed with the invariant culture. Empty entries and entries that are not
                     // numbers are skipped without any error.
-                    if (halfSkill != "" && Int32.TryParse(halfSkill, NumberStyles.Integer, CultureInfo.InvariantCulture, out id))
+                    if (skillText != "" && Int32.TryParse(skillText, NumberStyles.Integer, CultureInfo.InvariantCulture, out id))
                     {
                         launchSkillActive.Add(id);
                     }
@@ -630,7 +630,7 @@ namespace XSangoCommon.Zone
             }
 
             // 把所有已激活的技能放进 非主动技能集中,更新技能表
-            list1 = ParseSkillsList(baseSkill, list);
+            skillIdList = ParseSkillsList(baseSkill, list);
             //添加左慈元素元素对应技能
             if (isElement)
             {
@@ -679,14 +679,14 @@ namespace XSangoCommon.Zone
                 else
                 {
                     string[] strArray = xSangoProp.MakeAvatarSkillQueue.Split(',');
-                    foreach (string halfOfskill in strArray)
+                    foreach (string skillText in strArray)
                     {
-                        if (halfOfskill == "")
+                        if (skillText == "")
                         {
                             continue;
                         }
                         int id = 0;
-                        if (int.TryParse(halfOfskill, NumberStyles.Integer, CultureInfo.InvariantCulture, out id))
+                        if (int.TryParse(skillText, NumberStyles.Integer, CultureInfo.InvariantCulture, out id))
                         {
                             // Ids that are not in the active list are left out of the queue, and
                             // so are entries that are empty or not numbers.
@@ -701,14 +701,14 @@ namespace XSangoCommon.Zone
             else
             {
                 string[] strArray = xSangoProp.LaunchSkillQueue.Split(',');
-                foreach (string halfOfskill in strArray)
+                foreach (string skillText in strArray)
                 {
-                    if (halfOfskill == "")
+                    if (skillText == "")
                     {
                         continue;
                     }
                     int id = 0;
-                    if (int.TryParse(halfOfskill, NumberStyles.Integer, CultureInfo.InvariantCulture, out id))
+                    if (int.TryParse(skillText, NumberStyles.Integer, CultureInfo.InvariantCulture, out id))
                     {
                         if (launchSkillActive.Contains(id))
                         {
@@ -963,11 +963,11 @@ namespace XSangoCommon.Zone
         {
             if (isAddedSumStatistic)return;
             
-            XSangoUnit sum = xSangoProp.Summoner;
-            if (sum != null)
+            XSangoUnit summoner = xSangoProp.Summoner;
+            if (summoner != null)
             {
                 isAddedSumStatistic = true;
-                sum.Statistic.AddSummonStatistic(Statistic);
+                summoner.Statistic.AddSummonStatistic(Statistic);
             }
         }
         protected virtual void OnDeadHandler(InstanceUnit unit, CommonAI.Zone.Instance.InstanceUnit attacker)
@@ -1951,7 +1951,7 @@ namespace XSangoCommon.Zone
             {
                 return;
             }
-            XSangoUnit attacker = target as XSangoUnit;
+            XSangoUnit hitter = target as XSangoUnit;
             int skillID = 0;
             if (source.FromSkill != null || source.FromSpell != null)
             {
@@ -1967,7 +1967,7 @@ namespace XSangoCommon.Zone
             // then cleared.
             if (skillID == mAttackCallID)
             {
-                ParseFromAttackCallBack(mVirtual, attacker.mVirtual, source, mAttackCallID);
+                ParseFromAttackCallBack(mVirtual, hitter.mVirtual, source, mAttackCallID);
                 mAttackCallID = -1;
             }
 
@@ -2429,8 +2429,8 @@ namespace XSangoCommon.Zone
             {
                 return null;
             }
-            int nextId = random.Next(normalSkillList.Count);
-            return getSkill(normalSkillList[nextId]);
+            int index = random.Next(normalSkillList.Count);
+            return getSkill(normalSkillList[index]);
         }
         public void getNextQueueSkill(bool isQueue = false)
         {
@@ -2910,8 +2910,8 @@ namespace XSangoCommon.Zone
         {
             if (bigSkillList.Count <= 0)
                 return null;
-            int nextId = random.Next(bigSkillList.Count); // random between 0 and size-1
-            return getSkill(bigSkillList[nextId]);
+            int index = random.Next(bigSkillList.Count); // random between 0 and size-1
+            return getSkill(bigSkillList[index]);
         }
 
         public bool BuffCanLaunchBigSkill
@@ -3170,15 +3170,15 @@ namespace XSangoCommon.Zone
                 
         }
 
-        private void ParseXSGLuaSkillData(SkillTemplate skill, XSGLuaSkillData mXSGLuaSkillData)
+        private void ParseXSGLuaSkillData(SkillTemplate skill, XSGLuaSkillData skillData)
         {
             
-            switch (mXSGLuaSkillData.useCompmentType)
+            switch (skillData.useCompmentType)
             {
                 case XSGLuaSkillData.CompmentType.eSkill:
                     break;
                 case XSGLuaSkillData.CompmentType.eSpell:
-                    UseSpell(skill, mXSGLuaSkillData);
+                    UseSpell(skill, skillData);
                     break;
                 case XSGLuaSkillData.CompmentType.eBuff:
                     break;
@@ -3188,12 +3188,12 @@ namespace XSangoCommon.Zone
 
 
         
-        private void UseSpell(SkillTemplate skill, XSGLuaSkillData mXSGLuaSkillData)
+        private void UseSpell(SkillTemplate skill, XSGLuaSkillData skillData)
         {
-            switch (mXSGLuaSkillData.attckMode)
+            switch (skillData.attckMode)
             {
                 case XSGLuaSkillData.AttackMode.MultipleSpellQueue:
-                    LaunchTimingSpell(mXSGLuaSkillData);
+                    LaunchTimingSpell(skillData);
                     break;
                 case XSGLuaSkillData.AttackMode.MultipleSpeelSameTime:
                     break;
@@ -3619,14 +3619,14 @@ namespace XSangoCommon.Zone
         {
             // Force 0 marches towards +X, so its fear target lies at a random distance of up to
             // fearMaxX behind it. The other side mirrors this.
-            float selfBaord = Force == 0 ? -fearMaxX : fearMaxX;
-            selfBaord *= (float)random.NextDouble();
-            targetPos.x = X + selfBaord;
+            float offsetX = Force == 0 ? -fearMaxX : fearMaxX;
+            offsetX *= (float)random.NextDouble();
+            targetPos.x = X + offsetX;
 
             // The Y offset has a random sign and a random size up to fearMaxY.
-            float range = (float)random.NextDouble() < 0.5 ? -fearMaxY : fearMaxY;
-            range *= (float)random.NextDouble();
-            targetPos.y = Y + range;
+            float offsetY = (float)random.NextDouble() < 0.5 ? -fearMaxY : fearMaxY;
+            offsetY *= (float)random.NextDouble();
+            targetPos.y = Y + offsetY;
 
             if (Force == 0)
             {
