@@ -2963,7 +2963,7 @@ namespace XSangoCommon.Zone
                 && !GetVirtual().hasNOCONTROLBuff
                 && !GetVirtual().hasSilenceBuff
                 && GetEnemyList().Count > 0
-                && CanLaunchBigSkill2()
+                && CanLaunchBigSkillInRange()
                 )
             {
                 // False while the current skill is already a big skill, so a big skill in progress
@@ -2991,7 +2991,7 @@ namespace XSangoCommon.Zone
             return false;
         }
 
-        private bool CanLaunchBigSkill2()
+        private bool CanLaunchBigSkillInRange()
         {
             if (MPCanLaunchBigSkill)
             {
@@ -3033,7 +3033,7 @@ namespace XSangoCommon.Zone
             {
                 return false;
             }
-            if (CanLaunchBigSkill2())
+            if (CanLaunchBigSkillInRange())
             {
                 Pause(false);
                 mLaunchBigSkill = true;
