@@ -8,12 +8,12 @@ namespace XSangoCommon.Zone
     public class XSGElementItem : InstanceItem
     {
         /// <summary>
-        /// ÔªËØÀàÐÍ
+        /// 元素类型
         /// </summary>
         public ElementType elementType;
 
         /// <summary>
-        /// ÊÇ·ñÑ¡ÖÐ
+        /// 是否选中
         /// </summary>
         public bool isSelected;
 
@@ -76,7 +76,7 @@ namespace XSangoCommon.Zone
         }
 
         /// <summary>
-        /// Ñ¡ÔñÔª ËØ£¬Í¨ÖªÔª ËØÏà¹Ü¿Í»§¶Ë
+        /// 选择元 素，通知元 素相管客户端
         /// </summary>
         public void Select()
         {
@@ -93,7 +93,7 @@ namespace XSangoCommon.Zone
 
         #region compare
         /// <summary>
-        /// °´ÀàÐÍÅÅÐò
+        /// 按类型排序
         /// </summary>
         /// <param name="x"></param>
         /// <param name="y"></param>
@@ -105,7 +105,7 @@ namespace XSangoCommon.Zone
         }
 
         /// <summary>
-        /// °´ID ÅÅÐò
+        /// 按ID 排序
         /// </summary>
         /// <param name="x"></param>
         /// <param name="y"></param>
@@ -130,12 +130,12 @@ namespace XSangoCommon.Zone
     }
     public enum XUnitState
     {
-        GUARD,//ÊØ¸Ç×´Ì¬
-        BACK,//»ØÔ­±¾µØ·½×´Ì¬
-        WAIT,//µÈ´ýµÈ×´Ì¬
-        GO_INTO_NEXT,//×ßÏòÏÂÒ»´Î×¶¼ÊÊÒ
-        FORMATE,//Åä²¼½×¶Î×´Ì¬
-        GOTO_NEXT,//ÏÂÒ»´ÎÍæ¼Ò×¼±¸×´Ì¬
+        GUARD,//守盖状态
+        BACK,//回原本地方状态
+        WAIT,//等待等状态
+        GO_INTO_NEXT,//走向下一次锥际室
+        FORMATE,//配布阶段状态
+        GOTO_NEXT,//下一次玩家准备状态
 
     }
 }
@@ -168,12 +168,12 @@ namespace XSangoCommon.Plugin
     }
 
     /// <summary>
-    /// ·É×ÖÀàÐÍ
+    /// 飞字类型
     /// </summary>
     public enum XSGFlyWordType
     {
-        NORMAL,//Õý³£ÎÄ×Ö
-        UP,//µ¯ÆðÀ´ÎÄ×Ö£¨¼ÓÑª£©
-        DOWN,//ÏòÏÂÉäÏßÎÄ×Ö£¨¿ÛÑª£©
+        NORMAL,//正常文字
+        UP,//弹起来文字（加血）
+        DOWN,//向下射线文字（扣血）
     }
 }
