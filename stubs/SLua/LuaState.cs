@@ -27,17 +27,17 @@ namespace SLua
         // as long), tables and functions wrapped.
         internal static object ToSLua(object o)
         {
-            if (o is long)
+            if (o is long integer)
             {
-                return (double)(long)o;
+                return (double)integer;
             }
-            if (o is NLua.LuaTable)
+            if (o is NLua.LuaTable table)
             {
-                return new LuaTable((NLua.LuaTable)o);
+                return new LuaTable(table);
             }
-            if (o is NLua.LuaFunction)
+            if (o is NLua.LuaFunction function)
             {
-                return new LuaFunction((NLua.LuaFunction)o);
+                return new LuaFunction(function);
             }
             return o;
         }

@@ -85,22 +85,21 @@ namespace CommonAIClient.Client
 
         public void ProcessMessage(Event e)
         {
-            if (e is ClientEnterScene)
+            if (e is ClientEnterScene enter)
             {
                 IsEntered = true;
-                SceneID = (e as ClientEnterScene).SceneID;
+                SceneID = enter.SceneID;
             }
-            else if (e is AddUnitEvent)
+            else if (e is AddUnitEvent add)
             {
-                AddUnitEvent add = e as AddUnitEvent;
                 if (IsEntered && Actor == null && add.IsPlayer)
                 {
                     Actor = new LayerActor(add.ObjectID);
                 }
             }
-            else if (e is RemoveObjectEvent)
+            else if (e is RemoveObjectEvent remove)
             {
-                if (Actor != null && Actor.ObjectID == (e as RemoveObjectEvent).ObjectID)
+                if (Actor != null && Actor.ObjectID == remove.ObjectID)
                 {
                     Actor = null;
                 }
